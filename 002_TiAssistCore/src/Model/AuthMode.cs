@@ -1,0 +1,4 @@
+namespace TiAssist.Core.Model
+{
+    public enum AuthMode { CERTIFICATE, PASSWORD };
+}

@@ -1,0 +1,7 @@
+namespace TiAssist.Core.Model
+{
+    public class OKModel
+    {
+        public bool OK { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TiAssist.Core.Model
+{
+    public class PostResponseModel
+    {
+        public bool OK { get; set; }
+    }
+}

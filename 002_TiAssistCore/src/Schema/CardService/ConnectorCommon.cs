@@ -1,0 +1,8 @@
+#pragma warning disable 1591
+
+namespace TiAssist.Core.Schema.CardService {
+    using System.Xml.Serialization;
+    using Utils;
+}
+
+#pragma warning restore 1591
