@@ -139,10 +139,9 @@ namespace TiAssist.Core.Utils {
                 {
                     var entry = tmpTable[i];
                     IPAddress ipAddress = new IPAddress(BitConverter.GetBytes(entry.dwAddr));
-                    // Rows whose first six MAC bytes include any zero byte are skipped, so a valid
-                    // address that happens to contain a 00 octet is also dropped; bytes mac6 and
-                    // mac7 are never read.
-                    if (entry.mac0 != 0 && entry.mac1 != 0 && entry.mac2 != 0 && entry.mac3 != 0 && entry.mac4 != 0 && entry.mac5 != 0)
+                    // Rows whose first six MAC bytes are all zero (incomplete entries) are skipped;
+                    // bytes mac6 and mac7 are never read.
+                    if (entry.mac0 != 0 || entry.mac1 != 0 || entry.mac2 != 0 || entry.mac3 != 0 || entry.mac4 != 0 || entry.mac5 != 0)
                     {
                         tmpEntry = new ArpEntry(ipAddress.ToString(), entry.mac0.ToString("X2") + "-" + entry.mac1.ToString("X2") + "-" + entry.mac2.ToString("X2") + "-" + entry.mac3.ToString("X2") + "-" + entry.mac4.ToString("X2") + "-" + entry.mac5.ToString("X2"));
                         arpTable.Add(tmpEntry);

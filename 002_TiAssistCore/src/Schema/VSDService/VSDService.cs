@@ -400,6 +400,10 @@ namespace TiAssist.Core.Schema.VSDService
 
     /// <remarks/>
     [GeneratedCodeAttribute("wsdl", "4.6.1055.0")]
+    public delegate void ReadVSDCompletedEventHandler(object sender, ReadVSDCompletedEventArgs e);
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("wsdl", "4.6.1055.0")]
     [DebuggerStepThroughAttribute()]
     [DesignerCategoryAttribute("code")]
     public class ReadVSDCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
