@@ -7,14 +7,10 @@ using System.Windows.Controls;
 using TiAssist.Core;
 using TiAssist.Core.Model;
 using TiAssist.Core.Utils;
-using VelriLin.ServiceTool.Ext;
 using System.Windows.Media.Animation;
-using TiAssist.Core.Model.OperationResult;
 using Squirrel;
 using System.Windows.Threading;
 using VelriLin.ServiceTool.Shell;
-using TiAssist.Core.Model.Response;
-using static TiAssist.Core.Model.MessageModel;
 
 namespace VelriLin.ServiceTool.Controls
 {

@@ -1,5 +1,4 @@
 using VelriLin.ServiceTool.Modal.Content;
-using VelriLin.ServiceTool.Shell.Pages;
 using System.Collections.Generic;
 using FontAwesome.WPF;
 using VelriLin.ServiceTool.Properties;

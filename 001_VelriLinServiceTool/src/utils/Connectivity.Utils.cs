@@ -229,7 +229,7 @@ namespace VelriLin.ServiceTool.utils
         
         private static void SwitchOffline(IAsyncTask task)
         {
-            var response = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.Disconnected);
+            var response = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.DISABLE);
             // NOP counts as success, so a box already offline does not fail the step.
             if (!response.OK && !response.NOP)
                 task.Failure("Die Velrilin-Box konnte nicht in den Offline Modues versetzt werden");
@@ -265,7 +265,7 @@ namespace VelriLin.ServiceTool.utils
             var success = false;
             for (int i = 0; i < 3; i++)
             {
-                var response = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.Connected);
+                var response = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.ENABLE);
                 if (!response.OK && !response.NOP)
                 {
                     success = true;

@@ -3,7 +3,6 @@ using VelriLin.ServiceTool.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using TiAssist.Core.Utils;
-using TiAssist.Core.Tasks;
 
 namespace VelriLin.ServiceTool.Modal.Content
 {

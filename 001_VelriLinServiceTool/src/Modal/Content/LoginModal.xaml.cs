@@ -1,8 +1,7 @@
 using FontAwesome.WPF;
 using VelriLin.ServiceTool.Properties;
 using VelriLin.ServiceTool.Shell;
-using VelriLin.ServiceTool.Utils;
-using VelriLin.ServiceTool.Wizard.Content.FindKonnector;
+using static VelriLin.ServiceTool.Wizard.Content.FindKonnector;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,7 +17,6 @@ using log4net;
 using System.Net.Sockets;
 using TiAssist.Core.Utils;
 using TiAssist.Core.Connector;
-using TiAssist.Core.WebSocket;
 using System.Windows.Controls;
 
 namespace VelriLin.ServiceTool.Modal.Content {
@@ -208,7 +206,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                     // Try to find kokoboxes using the fallback method
                     GetNetworkInterfaceAddress();
                     KokoBoxNewIpAddress = VelrilinResolver.FindAvailableIp(ShellContext.NetworkInterfaceIpAddress);
-                    velrilinBoxes = VelrilinResolver.FindKoKoBoxes(ShellContext.NetworkInterfaceIpAddress, false);
+                    velrilinBoxes = VelrilinResolver.FindDraveZaBoxes(ShellContext.NetworkInterfaceIpAddress, false);
                     if (velrilinBoxes.Count == 0) {
                         // Leaves IPList null and the state at SEARCHING, so UpdateUI leaves the
                         // combo box empty.
@@ -531,9 +529,9 @@ namespace VelriLin.ServiceTool.Modal.Content {
         /// </summary>
         private void Executer_ExecutionFinished(object sender, EventArgs e) {
             // Store in singletons => will be easier to handle time intensity.
-            ShellContext.KokoBoxIp = this.KokoBoxNewIpAddress;
-            ShellContext.KokoBoxMac = this.KokoBoxMac;
-            ShellContext.KokoBoxNewIpAddress = this.KokoBoxNewIpAddress;
+            ShellContext.DravezaBoxIp = this.KokoBoxNewIpAddress;
+            ShellContext.DravezaBoxMac = this.KokoBoxMac;
+            ShellContext.DravezaBoxNewIpAddress = this.KokoBoxNewIpAddress;
             ShellContext.VelrilinBoxInstance = this.selectedVelrilinBox;
             currentState = FindVelrilinBoxesState.FOUND_VELRILIN_BOX;
             

@@ -267,8 +267,8 @@ namespace VelriLin.ServiceTool.Modal.Content
             }
             
 
-            var fontHeading = new XFont("Calibri", 11, XFontStyle.Bold);
-            var fontParagraph = new XFont("Calibri", 11, XFontStyle.Regular);
+            var fontHeading = new XFont("Calibri", 11, XFontStyleEx.Bold);
+            var fontParagraph = new XFont("Calibri", 11, XFontStyleEx.Regular);
 
             for (int i = 0; i < texts.Count; i++)
             {

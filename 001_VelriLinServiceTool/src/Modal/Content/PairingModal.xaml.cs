@@ -1,14 +1,12 @@
 using FontAwesome.WPF;
 using VelriLin.ServiceTool.Properties;
 using VelriLin.ServiceTool.Shell;
-using VelriLin.ServiceTool.Utils;
 using System.Net.NetworkInformation;
 using System.Windows;
 using log4net;
 using System.Xml.Serialization;
 using TiAssist.Core.Utils;
 using TiAssist.Core.Connector;
-using TiAssist.Core.WebSocket;
 
 namespace VelriLin.ServiceTool.Modal.Content {
     public partial class PairingModal : VelriLin.ServiceTool.Modal.Base.ModalPage {

@@ -112,13 +112,13 @@ namespace VelriLin.ServiceTool.Wizard.Content
             bwValidateKonnektor.RunWorkerCompleted += BwValidateKonnektor_RunWorkerCompleted;
 
             //Prüfen, ob wir aus dem Rollout-Wizard kommen. Wenn ja, müssen wird hier nicht mehr nach der Box suchen, sondern verwenden die schon mitgegebene Kocobox
-            if(!string.IsNullOrEmpty(ShellContext.KokoBoxIp))
+            if(!string.IsNullOrEmpty(ShellContext.DravezaBoxIp))
             {
                 // Box data taken over from ShellContext. The state starts as FOUND_VELRILIN_BOX, so
                 // the page is valid without a search.
-                KokoBoxIp = ShellContext.KokoBoxIp;
-                KokoBoxMac = ShellContext.KokoBoxMac;
-                KokoBoxNewIpAddress = ShellContext.KokoBoxNewIpAddress;
+                KokoBoxIp = ShellContext.DravezaBoxIp;
+                KokoBoxMac = ShellContext.DravezaBoxMac;
+                KokoBoxNewIpAddress = ShellContext.DravezaBoxNewIpAddress;
                 selectedVelrilinBox = ShellContext.VelrilinBoxInstance;
                 currentState = FindVelrilinBoxesState.FOUND_VELRILIN_BOX;
             }
@@ -140,9 +140,9 @@ namespace VelriLin.ServiceTool.Wizard.Content
             // Hands this page's results to later pages through ShellContext. The constructor reads
             // the same fields back when the page is built again.
             ShellContext.VelrilinBoxInstance = selectedVelrilinBox;
-            ShellContext.KokoBoxIp = KokoBoxIp;
-            ShellContext.KokoBoxMac = KokoBoxMac;
-            ShellContext.KokoBoxNewIpAddress = KokoBoxNewIpAddress;
+            ShellContext.DravezaBoxIp = KokoBoxIp;
+            ShellContext.DravezaBoxMac = KokoBoxMac;
+            ShellContext.DravezaBoxNewIpAddress = KokoBoxNewIpAddress;
             ShellContext.ShouldChangeIP = ChangeIP;
             return base.BeforeNavigate();
         }

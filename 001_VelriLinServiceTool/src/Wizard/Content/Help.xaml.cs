@@ -70,7 +70,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
         {
             // Marks the click as handled, then opens the disclaimer as a modal.
             e.Handled = true;
-            UserControl ctx = new DisclaimerController();
+            var ctx = new DisclaimerController();
             ShellContext.Shell.Modal.Show(ctx, () => {}, false);
         }
 

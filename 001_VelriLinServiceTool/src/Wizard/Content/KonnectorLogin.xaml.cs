@@ -12,7 +12,6 @@ using log4net.Repository.Hierarchy;
 using log4net;
 using System.ComponentModel;
 using Squirrel;
-using VelriLin.ServiceTool.Update;
 using TiAssist.Core;
 
 namespace VelriLin.ServiceTool.Wizard.Content

@@ -1,5 +1,4 @@
 using FontAwesome.WPF;
-using VelriLin.ServiceTool.Model;
 using VelriLin.ServiceTool.utils;
 using VelriLin.ServiceTool.Wizard.Base;
 using System;
@@ -20,7 +19,6 @@ using System.Diagnostics;
 using VelriLin.ServiceTool.Shell;
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Properties;
-using VelriLin.ServiceTool.Wizard.Content.Serializeable;
 using Parent = System.Windows.DependencyObject;
 
 namespace VelriLin.ServiceTool.Wizard.Content
@@ -166,7 +164,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                         }, false);
                     }
 
-                    Logger.Info(Resources.LogginLoginSuccessful);
+                    Logger.Info(Properties.Resources.LogginLoginSuccessful);
 
                 } catch (Exception ex)
                 {
@@ -266,7 +264,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 // failed one.
                 for(int retries=0;retries < 3;retries++)
                 {
-                    StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.Online);
+                    StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.ENABLE);
                     if (!res.OK && !res.NOP)
                     {
                         shouldReset = true;
@@ -308,7 +306,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 // of waiting. A NOP reply is accepted just like OK.
                 for (int retries = 0; retries < 3; retries++)
                 {
-                    StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.Online);
+                    StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.ENABLE);
                     if (!res.OK && !res.NOP)
                     {
                         shouldReset = true;
@@ -555,7 +553,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
         private void SwitchOffline(IAsyncTask task)
         {
             // A NOP reply counts as success, the same as OK.
-            StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.Offline);
+            StoreMessageResponseModel res = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.DISABLE);
             if (!res.OK && !res.NOP)
             {
                 Logger.Error(Properties.Resources.ErrorSwitcgOffline);

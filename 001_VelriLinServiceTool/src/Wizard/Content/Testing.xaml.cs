@@ -15,13 +15,11 @@ using TiAssist.Core.Utils;
 using FontAwesome.WPF;
 
 
-using VelriLin.ServiceTool.Model;
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Properties;
 using VelriLin.ServiceTool.Shell;
 using VelriLin.ServiceTool.utils;
 using VelriLin.ServiceTool.Wizard.Base;
-using VelriLin.ServiceTool.Wizard.Content.Serializeable;
 
 
 

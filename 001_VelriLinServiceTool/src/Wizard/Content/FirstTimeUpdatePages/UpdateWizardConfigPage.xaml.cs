@@ -1,6 +1,5 @@
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Shell;
-using VelriLin.ServiceTool.UserControls;
 using VelriLin.ServiceTool.Wizard.Base;
 using System;
 using System.Collections.Generic;

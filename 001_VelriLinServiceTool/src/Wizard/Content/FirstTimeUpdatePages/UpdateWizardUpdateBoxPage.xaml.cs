@@ -13,7 +13,7 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using TiAssist.Core.Model;
 using VelriLin.ServiceTool.Shell;
-using TiAssist.Core.Connector.VelrilinBox;
+using static TiAssist.Core.Connector.VelrilinBox;
 using VelriLin.ServiceTool.Properties;
 using VelriLin.ServiceTool.Wizard.Base;
 using VelriLin.ServiceTool.Modal.Content;
@@ -24,7 +24,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
     /// <summary>
     /// Interaktionslogik für UpdateWizardUpdateBoxPage.xaml
     /// </summary>
-    public partial class UpdateWizardUpdateBoxPage : WizardPage
+    public partial class UpdateWizardUpdateBoxPage : WizardPage, INotifyPropertyChanged
     {
 
         private bool routesErr, DHCPErr, TCLErr, KTErr;

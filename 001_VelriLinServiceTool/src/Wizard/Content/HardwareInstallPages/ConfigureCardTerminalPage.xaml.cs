@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Properties;
-using VelriLin.ServiceTool.Settings;
 using VelriLin.ServiceTool.Shell;
 using VelriLin.ServiceTool.Wizard.Base;
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using VelriLin.ServiceTool.IO.Communication;
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Shell;
 using VelriLin.ServiceTool.Wizard.Base;
-using VelriLin.ServiceTool.Wizard.Shells.Components;
 using TiAssist.Core.Connector;
 using TiAssist.Core.Model;
 using TiAssist.Core.Utils;
@@ -71,7 +69,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages
         {
             var client = new System.Net.Sockets.UdpClient("8.8.8.8", 80);
             var ip = ((System.Net.IPEndPoint)client.Client.LocalEndPoint).Address.ToString();
-            var list = VelrilinResolver.FindKoKoBoxes(ip, false);
+            var list = VelrilinResolver.FindDraveZaBoxes(ip, false);
             if (list != null && list.Count > 0)
             {
                 ShellContext.VelrilinBoxInstance = list.First();

@@ -1,4 +1,3 @@
-using VelriLin.ServiceTool.Controls.PairModal;
 using VelriLin.ServiceTool.Modal.Content;
 using VelriLin.ServiceTool.Shell;
 using VelriLin.ServiceTool.Wizard.Base;
