@@ -49,6 +49,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
+            // Handled, so the wizard frame does not also navigate to the link.
+            e.Handled = true;
             // If HelpLink1 cannot be opened, the error is dropped and nothing happens.
             try
             {
@@ -62,6 +64,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
         private void Hyperlink_RequestNavigate_1(object sender, RequestNavigateEventArgs e)
         {
+            e.Handled = true;
             String strToOpen = Properties.Resources.HelpLink2;
             System.Diagnostics.Process.Start(strToOpen);
         }
@@ -86,6 +89,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
         private void Hyperlink_RequestNavigate_2(object sender, RequestNavigateEventArgs e)
         {
+            e.Handled = true;
             String strToOpen = Properties.Resources.HelpLink3;
             System.Diagnostics.Process.Start(strToOpen);
         }
