@@ -1,4 +1,4 @@
-// Stand-in for the Velrilin box (and, later, for the outside servers the library reaches), so
+// Stand-in for the Velrilin box (and for the outside servers the library reaches), so
 // that TiAssist.Core's jobs can run against something here. It answers on 127.0.0.1 as a V1 box
 // and on 127.0.0.2 as a V2 box, each with its own state in memory, over HTTPS on the management
 // port and on the SOAP port, with a self-signed certificate per box made at start. Paths, ports
@@ -26,6 +26,8 @@ public static class Program
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         builder.WebHost.ConfigureKestrel(k =>
         {
+            // Client certificates are asked for (the SOAP calls need one the box issued), not required.
+            k.ConfigureHttpsDefaults(h => { h.ClientCertificateMode = Microsoft.AspNetCore.Server.Kestrel.Https.ClientCertificateMode.AllowCertificate; h.ClientCertificateValidation = BoxState.IsClientCertificate; });
             foreach (var ip in BoxState.All.Keys)
             {
                 foreach (var port in new[] { Resx.Port("VelrilinPort"), Resx.Port("SOAPport") })
@@ -42,6 +44,15 @@ public static class Program
         app.Use(Access.Check);
         SessionEndpoints.Map(app);
         PasswordEndpoints.Map(app);
+        DeviceEndpoints.Map(app);
+        UpdateEndpoints.Map(app);
+        CardTerminalEndpoints.Map(app);
+        InfoModelEndpoints.Map(app);
+        SoapEndpoints.Map(app);
+        MaintenanceEndpoints.Map(app);
+        SettingsEndpoints.Map(app);
+        NetworkEndpoints.Map(app);
+        OutsideServers.Map(app);
         app.Run();
     }
 

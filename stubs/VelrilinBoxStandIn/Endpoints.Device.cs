@@ -1,0 +1,41 @@
+namespace VelrilinBoxStandIn;
+
+/// <summary>
+/// The box itself: its service directory document (public, fetched on the default HTTPS port,
+/// holding the firmware version) and its restart, after which it answers nothing for a while
+/// and has forgotten every session.
+/// </summary>
+public static class DeviceEndpoints
+{
+    /// <summary>Longer than the library's 10-second connection check, so one check always falls into it.</summary>
+    static readonly TimeSpan RebootTime = TimeSpan.FromSeconds(12);
+
+    public static void Map(WebApplication app)
+    {
+        app.MapGet(Resx.Get("SdsConnector"), (HttpContext ctx) =>
+        {
+            var box = ctx.Box();
+            return Results.Content($"""
+                <?xml version="1.0" encoding="UTF-8"?>
+                <ConnectorServices xmlns="http://ws.gematik.de/conn/ServiceDirectory/v3.1">
+                  <ProductInformation>
+                    <ProductIdentification><ProductVendorID>VLRN</ProductVendorID><ProductCode>VelrilinBox</ProductCode></ProductIdentification>
+                    <ProductVersion><Local><HWVersion>2.0.0</HWVersion><FWVersion>{box.FwVersion}</FWVersion></Local></ProductVersion>
+                    <SerialNumber>{box.Serial}</SerialNumber>
+                  </ProductInformation>
+                </ConnectorServices>
+                """, "text/xml");
+        }).Public();
+
+        app.MapPost(Resx.Get("ReebotSufix"), (HttpContext ctx) =>
+        {
+            var box = ctx.Box();
+            lock (box)
+            {
+                box.DownUntil = DateTime.UtcNow + RebootTime;
+                box.Sessions.Clear();
+            }
+            return Results.Json(new { OK = true });
+        });
+    }
+}
