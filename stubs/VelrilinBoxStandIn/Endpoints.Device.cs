@@ -1,3 +1,4 @@
+// Part of the stand-in for the Velrilin box (see Program.cs): not the real device.
 namespace VelrilinBoxStandIn;
 
 /// <summary>

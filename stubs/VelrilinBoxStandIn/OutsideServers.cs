@@ -1,3 +1,4 @@
+// Part of the stand-in program (see Program.cs): stand-ins of the outside servers, not the real ones.
 using System.Buffers.Binary;
 using System.Net;
 using System.Net.Sockets;
