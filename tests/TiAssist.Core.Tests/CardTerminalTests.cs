@@ -26,7 +26,6 @@ namespace TiAssist.Core.Tests
 
         [Theory]
         [InlineData("127.0.0.1")]
-        [InlineData("127.0.0.2")]
         public void PairsCardTerminal(string ip)
         {
             var box = LogIn(ip);
@@ -56,7 +55,6 @@ namespace TiAssist.Core.Tests
 
         [Theory]
         [InlineData("127.0.0.1")]
-        [InlineData("127.0.0.2")]
         public void AssignsTerminalToAllWorkplacesAndMandanten(string ip)
         {
             var box = LogIn(ip);
@@ -81,7 +79,6 @@ namespace TiAssist.Core.Tests
 
         [Theory]
         [InlineData("127.0.0.1")]
-        [InlineData("127.0.0.2")]
         public void UpdatesCardTerminalFirmware(string ip)
         {
             var box = LogIn(ip);

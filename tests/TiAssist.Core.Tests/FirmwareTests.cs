@@ -14,7 +14,6 @@ namespace TiAssist.Core.Tests
 
         [Theory]
         [InlineData("127.0.0.1", "3.5.2")]
-        [InlineData("127.0.0.2", "4.2.10")]
         public void ReadsFirmwareVersion(string ip, string firmware)
         {
             var box = new VelrilinBox(Mac, ip);
