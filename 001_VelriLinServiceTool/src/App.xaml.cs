@@ -1,10 +1,12 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
+using PdfSharp.Fonts;
 using Squirrel;
 using TiAssist.Core;
 using TiAssist.Core.Utils;
 using VelriLin.ServiceTool.Shell;
+using VelriLin.ServiceTool.utils;
 
 namespace VelriLin.ServiceTool
 {
@@ -17,6 +19,8 @@ namespace VelriLin.ServiceTool
         {
             // log4net reads its section from App.config.
             log4net.Config.XmlConfigurator.Configure();
+            // The report PDF (ModalConnectorUpdateError) draws with Calibri.
+            GlobalFontSettings.FontResolver = new WindowsFontResolver();
             base.OnStartup(e);
             new ShellWindow().Show();
         }

@@ -49,13 +49,13 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
         {
             try
             {
+                RefreshDownloadDate();
+
                 if (DoExitScenarioCheck)
                 {
                     DoLanSettingsCheck();
                     DoKTNameCheck();
                 }
-
-                RefreshDownloadDate();
             }
             catch (Exception ex)
             {
