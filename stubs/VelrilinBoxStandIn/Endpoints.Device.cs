@@ -8,9 +8,6 @@ namespace VelrilinBoxStandIn;
 /// </summary>
 public static class DeviceEndpoints
 {
-    /// <summary>Longer than the library's 10-second connection check, so one check always falls into it.</summary>
-    static readonly TimeSpan RebootTime = TimeSpan.FromSeconds(12);
-
     public static void Map(WebApplication app)
     {
         app.MapGet(Resx.Get("SdsConnector"), (HttpContext ctx) =>
@@ -32,11 +29,21 @@ public static class DeviceEndpoints
         {
             var box = ctx.Box();
             lock (box)
-            {
-                box.DownUntil = DateTime.UtcNow + RebootTime;
-                box.Sessions.Clear();
-            }
+                box.Restart();
             return Results.Json(new { OK = true });
         });
+    }
+}
+
+public partial class BoxState
+{
+    /// <summary>Longer than the library's 10-second connection check, so one check always falls into it.</summary>
+    static readonly TimeSpan RebootTime = TimeSpan.FromSeconds(12);
+
+    /// <summary>Restarts the box: it answers nothing for a while and forgets every session.</summary>
+    public void Restart()
+    {
+        DownUntil = DateTime.UtcNow + RebootTime;
+        Sessions.Clear();
     }
 }

@@ -74,14 +74,28 @@ public static class UpdateEndpoints
             }
         });
 
-        // Answers the rows as they are, then moves every running one a step on.
+        // Answers the rows as they are, then moves every running one a step on. An update that
+        // so leaves its restart step is installed: a terminal is then on its new firmware, the box
+        // restarts (as on Reboot) and comes back on its new firmware.
         app.MapGet(Resx.Get("CheckUpdateStatus"), (HttpContext ctx) =>
         {
             var box = ctx.Box();
             lock (box)
             {
                 var text = JsonSerializer.Serialize(box.UpdateTasks);
-                box.UpdateTasks.ForEach(t => t.Advance());
+                foreach (var task in box.UpdateTasks)
+                {
+                    if (!task.Advance())
+                        continue;
+                    var terminal = box.CardTerminals.FirstOrDefault(t => task.ADDITIONAL_INFO == "CTID: " + t.CTID);
+                    if (terminal != null)
+                        terminal.PRODUCTINFORMATION__VERSION = task.FW_VERSION;
+                    else
+                    {
+                        box.FwVersion = task.FW_VERSION;
+                        box.Restart();
+                    }
+                }
                 return Results.Content(text, "application/json");
             }
         });
@@ -167,7 +181,14 @@ public class UpdateTask(string shortName, string fwVersion, string vendorId, str
     public string UPDATE_STATUS_ENUM_NAME => Steps[index].Name;
     public string UPDATE_STATUS_DESC => Steps[index].Desc;
 
-    public void Advance() => index = Math.Min(index + 1, Steps.Length - 1);
+    /// <summary>Moves a step on; true when this step finished the update.</summary>
+    public bool Advance()
+    {
+        if (index == Steps.Length - 1)
+            return false;
+        index++;
+        return index == Steps.Length - 1;
+    }
 }
 
 public partial class BoxState

@@ -1,10 +1,12 @@
 // Part of the stand-in program (see Program.cs): stand-ins of the outside servers, not the real ones.
 using System.Buffers.Binary;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Numerics;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace VelrilinBoxStandIn;
@@ -12,8 +14,9 @@ namespace VelrilinBoxStandIn;
 /// <summary>
 /// Stand-ins of the servers outside the box that the library reaches, all on this machine: the
 /// rollout host (rollout.example, reached through the tests' proxy setting on the plain HTTP port,
-/// or at 127.0.0.1 by its HomeFor… URLs), the TSL/CRL download source (/download/…, made at
-/// request time) and an SNTP time server on UDP 123 of 127.0.0.1.
+/// or at 127.0.0.1 by its HomeFor… URLs: version reports and a firmware package), the TSL/CRL
+/// download source (/download/…, made at request time) and an SNTP time server on UDP 123 of
+/// 127.0.0.1.
 /// </summary>
 public static class OutsideServers
 {
@@ -30,6 +33,10 @@ public static class OutsideServers
         app.MapGet("/tiassist/servicetool/{report:regex(^(exit|filesystem)$)}", (string? id) =>
             Results.Text(id == "kocoservicetool" ? "OK" : "ERROR")).RequireHost(hosts);
 
+        // The firmware package of the first-time wizard's manual path, holding the two files it uploads.
+        app.MapGet("/tiassist/connector/updates/4212/firmware.zip", () =>
+            Results.File(FirmwarePackage("konnektor_update-v4.2.12-2d82af41576e3eabff0e181c_OPB"), "application/zip")).RequireHost(hosts);
+
         app.MapGet("/download/{**file}", (string file) => Path.GetExtension(file) switch
         {
             ".xml" => Results.Content($"""
@@ -43,6 +50,27 @@ public static class OutsideServers
         }).RequireHost(hosts);
 
         StartTimeServer();
+    }
+
+    /// <summary>A zip of name.zip (the update, naming its version) and name.sig (that file's SHA-256).</summary>
+    static byte[] FirmwarePackage(string name)
+    {
+        var update = Zip(("version.txt", Encoding.UTF8.GetBytes(Regex.Match(name, @"-v(\d+(\.\d+)+)-").Groups[1].Value)));
+        return Zip((name + ".zip", update), (name + ".sig", SHA256.HashData(update)));
+    }
+
+    static byte[] Zip(params (string Name, byte[] Data)[] files)
+    {
+        var bytes = new MemoryStream();
+        using (var zip = new ZipArchive(bytes, ZipArchiveMode.Create))
+        {
+            foreach (var (name, data) in files)
+            {
+                using var entry = zip.CreateEntry(name).Open();
+                entry.Write(data);
+            }
+        }
+        return bytes.ToArray();
     }
 
     /// <summary>A CRL of a made-up VPN CA that revokes one serial number, valid for a week.</summary>

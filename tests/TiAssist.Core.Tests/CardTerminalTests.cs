@@ -115,6 +115,8 @@ namespace TiAssist.Core.Tests
                     .UPDATE_STATUS_STEP;
             }
             Assert.Equal(6, step);
+            // Past its restart step the terminal runs the new firmware.
+            Assert.Equal(update.FW_VERSION, Terminal(box, update.CTID).PRODUCTINFORMATION__VERSION);
         }
     }
 }

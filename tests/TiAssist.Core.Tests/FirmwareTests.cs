@@ -12,11 +12,10 @@ namespace TiAssist.Core.Tests
         private static readonly string User = ResourceUtil.GetExp(() => TiAssistCore.DefaultUserName);
         private static readonly string InitialPassword = ResourceUtil.GetExp(() => TiAssistCore.InitialPassword);
 
-        [Theory]
-        [InlineData("127.0.0.1", "3.5.2")]
-        public void ReadsFirmwareVersion(string ip, string firmware)
+        [Fact]
+        public void ReadsFirmwareVersion()
         {
-            var box = new VelrilinBox(Mac, ip);
+            var box = new VelrilinBox(Mac, "127.0.0.1");
             Assert.True(box.Login(User, InitialPassword));
 
             // The info service redirects while the initial password is set (the program changes
@@ -25,7 +24,9 @@ namespace TiAssist.Core.Tests
             box.ChangePassword(InitialPassword, NewPassword);
             try
             {
-                Assert.Equal(firmware, box.GetInfoServiceDetails());
+                // The box's version changes with an update (UpdateTests), so both reads are compared.
+                var firmware = box.GetInfoServiceDetails();
+                Assert.Matches(@"^\d+\.\d+\.\d+$", firmware);
                 Assert.Equal(firmware, box.GetConnectorInformationModelFW());
             }
             finally

@@ -16,13 +16,12 @@ namespace TiAssist.Core.Tests
             var epa = box.GetTLSVerd();
             if (epa.FM_EPA_REQUEST_TIMEOUT < 60)
                 epa.FM_EPA_REQUEST_TIMEOUT = 60;
-            var context = epa.FM_EPA_DEFAULT_KONTEXT_INFO;
+            Assert.NotEmpty(epa.FM_EPA_DEFAULT_KONTEXT_INFO);
             epa.FM_EPA_DEFAULT_KONTEXT_INFO = string.Empty;
             Assert.True(box.SetTLSVerd(new TLS_VerdUpdateModel(epa)).OK);
             var stored = box.GetTLSVerd();
             Assert.Equal(epa.FM_EPA_REQUEST_TIMEOUT, stored.FM_EPA_REQUEST_TIMEOUT);
-            // The update model carries no context info, so the box keeps it.
-            Assert.Equal(context, stored.FM_EPA_DEFAULT_KONTEXT_INFO);
+            Assert.Equal(string.Empty, stored.FM_EPA_DEFAULT_KONTEXT_INFO);
 
             var terminals = box.GetCTService();
             terminals.CTM_KEEP_ALIVE_TRY_COUNT = 5;

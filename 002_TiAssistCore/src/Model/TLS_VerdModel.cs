@@ -1,7 +1,7 @@
 namespace TiAssist.Core.Model
 {
     /// <summary>
-    /// ePA settings as read, including the default context info, which the update model leaves out.
+    /// ePA settings as read, including the default context info.
     /// </summary>
     public class TLS_VerdModel
     {

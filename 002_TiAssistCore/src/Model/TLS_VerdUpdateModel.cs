@@ -8,8 +8,7 @@ namespace TiAssist.Core.Model
         }
 
         /// <summary>
-        /// Copies every field except FM_EPA_DEFAULT_KONTEXT_INFO, which has no counterpart here.
-        /// Throws if data is null.
+        /// Copies every field. Throws if data is null.
         /// </summary>
         public TLS_VerdUpdateModel(TLS_VerdModel data)
         {
@@ -19,6 +18,7 @@ namespace TiAssist.Core.Model
             FM_EPA_KEEP_ALIVE_TRY_COUNT = data.FM_EPA_KEEP_ALIVE_TRY_COUNT;
             FM_EPA_REQUEST_TIMEOUT = data.FM_EPA_REQUEST_TIMEOUT;
             FM_EPA_SERVER_TIMEOUT = data.FM_EPA_SERVER_TIMEOUT;
+            FM_EPA_DEFAULT_KONTEXT_INFO = data.FM_EPA_DEFAULT_KONTEXT_INFO;
             FM_EPA_TLS_HS_TIMEOUT = data.FM_EPA_TLS_HS_TIMEOUT;
         }
 
@@ -28,6 +28,7 @@ namespace TiAssist.Core.Model
         public int FM_EPA_KEEP_ALIVE_TRY_COUNT { get; set; }
         public int FM_EPA_REQUEST_TIMEOUT { get; set; }
         public int FM_EPA_SERVER_TIMEOUT { get; set; }
+        public string FM_EPA_DEFAULT_KONTEXT_INFO { get; set; }
         public int FM_EPA_TLS_HS_TIMEOUT { get; set; }
     }
 }
