@@ -75,8 +75,8 @@ public static class UpdateEndpoints
         });
 
         // Answers the rows as they are, then moves every running one a step on. An update that
-        // so leaves its restart step is installed: a terminal is then on its new firmware, the box
-        // restarts (as on Reboot) and comes back on its new firmware.
+        // moves from its restart step to finished is installed: a terminal is then on its new
+        // firmware, the box restarts (as on Reboot) and comes back on its new firmware.
         app.MapGet(Resx.Get("CheckUpdateStatus"), (HttpContext ctx) =>
         {
             var box = ctx.Box();
