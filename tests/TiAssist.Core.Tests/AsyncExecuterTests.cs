@@ -21,11 +21,12 @@ namespace TiAssist.Core.Tests
                 int number = i;
                 executer.addTask("Schritt " + number, task => ran.Add(number));
             }
+            executer.addTask(new AsyncTask<object>("Schritt 4", () => ran.Add(4)));
 
             executer.execute();
 
             Assert.True(finished.WaitOne(Timeout));
-            Assert.Equal(new[] { 1, 2, 3 }, ran);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, ran);
             Assert.True(executer.IsFinished);
             Assert.True(executer.IsExecutionSuccessfull);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using TiAssist.Core.Connector;
 using TiAssist.Core.Utils;
 using Xunit;
@@ -24,6 +25,11 @@ namespace TiAssist.Core.Tests
             Assert.True(box.Login(User, InitialPassword));
             Assert.True(box.IsLoggedin);
             Assert.True(box.IsLoggedinWithDefaultCredentials);
+
+            // The box's own certificate counts for its address only; a server reached by name has
+            // to show a valid one.
+            var byName = Assert.Throws<WebException>(() => WebRequest.Create("https://localhost" + TiAssistCore.VelrilinPort + TiAssistCore.InitUriSuffix).GetResponse());
+            Assert.Equal(WebExceptionStatus.TrustFailure, byName.Status);
         }
 
         [Theory]
@@ -34,7 +40,11 @@ namespace TiAssist.Core.Tests
             var box = new VelrilinBox(Mac, ip);
 
             Assert.False(box.Login(User, "Falsch-1"));
+            // Sent form-encoded, the '&' cannot cut the password short.
+            Assert.False(box.Login(User, InitialPassword + "&Falsch"));
             Assert.False(box.IsLoggedin);
+            // Nothing to stop for a box that never logged in.
+            box.Dispose();
         }
 
         [Theory]

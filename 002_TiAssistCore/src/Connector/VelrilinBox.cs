@@ -354,7 +354,7 @@ namespace TiAssist.Core.Connector
                 {
                     WindowStyle = ProcessWindowStyle.Hidden,
                     FileName = "cmd.exe",
-                    Arguments = $"/k route delete 188.144.0.0 && route add 188.144.0.0 mask 255.254.0.0 {parsedAddress} -p",
+                    Arguments = $"/c route delete 188.144.0.0 && route add 188.144.0.0 mask 255.254.0.0 {parsedAddress} -p",
                     Verb = "runas"
                 };
                 // Start does not wait for the command to finish, so the log line only records that
@@ -365,10 +365,11 @@ namespace TiAssist.Core.Connector
                 {
                     WindowStyle = ProcessWindowStyle.Hidden,
                     FileName = "cmd.exe",
-                    Arguments = $"/k route add 188.144.0.0 mask 255.254.0.0 {parsedAddress} -p",
+                    Arguments = $"/c route add 188.144.0.0 mask 255.254.0.0 {parsedAddress} -p",
                     Verb = "runas"
                 };
                 script.Start();
+                script.Dispose();
                 Logger.Info("Added Route succsessful");
             }
             catch (Exception e)
@@ -444,8 +445,7 @@ namespace TiAssist.Core.Connector
         }
 
         /// <summary>
-        /// Stopping the checker is the only cleanup done here. See StopConnectivityChecker for its
-        /// precondition.
+        /// Stopping the checker, where one runs, is the only cleanup done here.
         /// </summary>
         public void Dispose()
         {
@@ -709,7 +709,7 @@ namespace TiAssist.Core.Connector
         {
             // The start page is fetched only for its side effect. The box is then marked as logged
             // out, and the result is always false.
-            _velrilinRequest.Get(IpAddress, string.Format(ResourceUtil.GetExp(() => TiAssistCore.StartPage), DateTime.Now.Ticks), "application/json", -1, true);
+            _velrilinRequest.Get(IpAddress, string.Format(ResourceUtil.GetExp(() => TiAssistCore.StartPage), DateTime.Now.Ticks), "application/json", -1, true)?.Close();
             IsLoggedin = false;
             return false;
         }
@@ -1510,7 +1510,7 @@ namespace TiAssist.Core.Connector
             VSDParameters.Context.ClientSystemId = context.ClientSystemId;
             VSDParameters.Context.MandantId = context.MandantId;
             VSDParameters.Context.WorkplaceId = context.WorkplaceId;
-            // A missing UserId is sent as "-". The SOAP proxy created here is not disposed.
+            // A missing UserId is sent as "-".
             VSDParameters.Context.UserId = context.UserId != null ? context.UserId : "-";
 
             VSDParameters.HpcHandle = smbcHandle;
@@ -1519,8 +1519,11 @@ namespace TiAssist.Core.Connector
             VSDParameters.PerformOnlineCheck = true;
             VSDParameters.ReadOnlineReceipt = true;
 
-            var VSD = vsdService.ReadVSD(VSDParameters);
-            return VSD;
+            using (vsdService)
+            {
+                var VSD = vsdService.ReadVSD(VSDParameters);
+                return VSD;
+            }
         }
 
         public VsdmConfigurationModel GetVsdmConfiguration()
@@ -1596,8 +1599,7 @@ namespace TiAssist.Core.Connector
         public event EventHandler ConnectionEstablished;
 
         /// <summary>
-        /// The same fallback as the constructor. The endpoints are not rebuilt here, so they keep
-        /// the paths of the earlier version.
+        /// The same fallback as the constructor, with the endpoints rebuilt for the version chosen.
         /// </summary>
         public void ReInit()
         {
@@ -1608,6 +1610,7 @@ namespace TiAssist.Core.Connector
                     _velrilinRequest = new VelrilinRequestV2();
                     _velrilinRequest.Init(this.IpAddress);
                     MainVersion = 2;
+                    SetupEndpoints();
                 }
             }
             catch (Exception e)
@@ -1642,6 +1645,7 @@ namespace TiAssist.Core.Connector
                             _velrilinRequest = new VelrilinRequestV2();
                             _velrilinRequest.Init(this.IpAddress);
                             MainVersion = 2;
+                            SetupEndpoints();
                         }
                         // The box is logged in again with the credentials stored by the last
                         // successful Login. The request object is re-initialised first, since a
@@ -1718,10 +1722,9 @@ namespace TiAssist.Core.Connector
 
         private void StopConnectivityChecker()
         {
-            // CheckTimer is used without a null check. Call this only while a checker started by a
-            // successful Login is still running.
-            CheckTimer.Change(-1, -1);
-            CheckTimer.Dispose();
+            // A box that never logged in, or whose re-login failed, has no checker to stop.
+            CheckTimer?.Change(-1, -1);
+            CheckTimer?.Dispose();
             CheckTimer = null;
         }
 

@@ -37,8 +37,10 @@ namespace TiAssist.Core.Connector
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
                 var webRequest = WebRequest.Create(GetUrl(ip, ResourceUtil.GetExp(() => TiAssistCore.InitUriSuffix)));
                 var response = (HttpWebResponse)webRequest.GetResponse();
-                var responseValue = new StreamReader(response.GetResponseStream()).ReadToEnd();
-                response.Close();
+                using (response)
+                {
+                    var responseValue = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                }
                 var sessionCookie = response.Headers["Set-Cookie"].Split(';').FirstOrDefault(delegate (string cookie) { return cookie.Contains("JSESSIONID"); });
                 var sessionId = sessionCookie?.Split('=').Last();
                 sessionIdCookie = new Cookie("JSESSIONID", sessionId){ Domain = ip };
@@ -64,7 +66,11 @@ namespace TiAssist.Core.Connector
 
         protected bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslpolicyerrors)
         {
-            return true;
+            // The box is addressed by its IP address and shows a certificate of its own that no CA
+            // of this machine vouches for; every other server has to show a valid one.
+            IPAddress address;
+            var request = sender as HttpWebRequest;
+            return sslpolicyerrors == SslPolicyErrors.None || request != null && IPAddress.TryParse(request.Address.Host, out address);
         }
 
         public HttpWebResponse PostFormBody(string ip, string url, Dictionary<string, string> args, bool allowRedirect = false)
@@ -84,9 +90,9 @@ namespace TiAssist.Core.Connector
                 StringBuilder builder = new StringBuilder();
                 foreach (KeyValuePair<string, string> pair in args)
                 {
-                    builder.Append(pair.Key);
+                    builder.Append(WebUtility.UrlEncode(pair.Key));
                     builder.Append('=');
-                    builder.Append(pair.Value);
+                    builder.Append(WebUtility.UrlEncode(pair.Value));
                     builder.Append('&');
                 }
                 builder.Length--;
@@ -105,9 +111,10 @@ namespace TiAssist.Core.Connector
 
                 Request.AllowAutoRedirect = allowRedirect;
 
-                Stream PostStream = Request.GetRequestStream();
-                PostStream.Write(data, 0, builder.Length);
-                PostStream.Close();
+                using (Stream PostStream = Request.GetRequestStream())
+                {
+                    PostStream.Write(data, 0, builder.Length);
+                }
                 return (HttpWebResponse)Request.GetResponse();
             }
             catch(Exception ex)
@@ -270,9 +277,10 @@ namespace TiAssist.Core.Connector
             AddCookies(Request.CookieContainer);
             AddVersioningHeaders(Request);
             Request.AllowAutoRedirect = false;
-            Stream PostStream = Request.GetRequestStream();
-            PostStream.Write(bytes, 0, bytes.Length);
-            PostStream.Close();
+            using (Stream PostStream = Request.GetRequestStream())
+            {
+                PostStream.Write(bytes, 0, bytes.Length);
+            }
 
             try
             {
@@ -319,9 +327,10 @@ namespace TiAssist.Core.Connector
                     Request.Timeout = timeout;
                 }
 
-                Stream PostStream = Request.GetRequestStream();
-                PostStream.Write(bytes, 0, data.Length);
-                PostStream.Close();
+                using (Stream PostStream = Request.GetRequestStream())
+                {
+                    PostStream.Write(bytes, 0, data.Length);
+                }
                 return ((HttpWebResponse)Request.GetResponse());
             }
             catch (WebException webex)
@@ -383,18 +392,18 @@ namespace TiAssist.Core.Connector
 
             Request.AllowAutoRedirect = false;
 
-            Stream requestStream = Request.GetRequestStream();
+            using (Stream requestStream = Request.GetRequestStream())
+            {
+                requestStream.Write(boundarybytes, 0, boundarybytes.Length);
 
-            requestStream.Write(boundarybytes, 0, boundarybytes.Length);
-            
-            string headerTemplate = string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: {2}\r\n\r\n", "file", fileName, fileContentType);
-            byte[] headerbytes = UTF8Encoding.UTF8.GetBytes(headerTemplate);
-            requestStream.Write(headerbytes, 0, headerbytes.Length);
-            requestStream.Write(filedata, 0, filedata.Length);
+                string headerTemplate = string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: {2}\r\n\r\n", "file", fileName, fileContentType);
+                byte[] headerbytes = UTF8Encoding.UTF8.GetBytes(headerTemplate);
+                requestStream.Write(headerbytes, 0, headerbytes.Length);
+                requestStream.Write(filedata, 0, filedata.Length);
 
-            byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
-            requestStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
-            requestStream.Close();
+                byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
+                requestStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
+            }
 
             try
             {

@@ -69,8 +69,8 @@ namespace TiAssist.Core.Connector
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(this.ValidateServerCertificate);
                 HttpWebResponse response = (HttpWebResponse)WebRequest.Create(this.GetUrl(ip, TiAssist.Core.Utils.ResourceUtil.GetExp<string>((System.Linq.Expressions.Expression<Func<string>>)(() => TiAssistCore.InitUriSuffix)))).GetResponse();
-                new System.IO.StreamReader(response.GetResponseStream()).ReadToEnd();
-                response.Close();
+                using (response)
+                    new System.IO.StreamReader(response.GetResponseStream()).ReadToEnd();
                 // Takes the value after the last '=' in the first Set-Cookie segment naming
                 // JSESSIONID, so "JSESSIONID=ab12; Path=/" gives "ab12". Init reports false when
                 // no segment matches.

@@ -20,12 +20,12 @@ namespace TiAssist.Core.Model
         }
 
         /// <summary>
-        /// Equality compares only hash codes, so two different pairs that collide count as equal. A
-        /// null obj, or a null ID_L or ID_R, throws.
+        /// Equal when obj is a KT2M with the same ID_L and ID_R.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            var other = obj as KT2M;
+            return other != null && ID_L == other.ID_L && ID_R == other.ID_R;
         }
 
         /// <summary>

@@ -20,11 +20,12 @@ namespace TiAssist.Core.Model
         }
 
         /// <summary>
-        /// Same hash-only equality as KT2M, with the same null and collision behaviour.
+        /// Equal when obj is a KTE2AP with the same ID_L and ID_R.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            var other = obj as KTE2AP;
+            return other != null && ID_L == other.ID_L && ID_R == other.ID_R;
         }
 
         public override int GetHashCode()

@@ -26,6 +26,7 @@ namespace TiAssist.Core.Utils {
         #endregion
         private const int MAXLEN_PHYSADDR = 8;
         private const int ERROR_INSUFFICIENT_BUFFER = 122;
+        private const int ERROR_NO_DATA = 232;
 
     
 
@@ -103,9 +104,10 @@ namespace TiAssist.Core.Utils {
             int bytesNeeded = 0;
             int retval = GetIpNetTable(System.IntPtr.Zero, ref bytesNeeded, false);
 
-            // The first call passes a null buffer only to learn the required size; any result
-            // other than "insufficient buffer" is treated as an error, including an empty table
-            // returning a different code.
+            // The first call passes a null buffer only to learn the required size; an empty table
+            // answers "no data", any result other than "insufficient buffer" is an error.
+            if (retval == ERROR_NO_DATA)
+                return new List<ArpEntry>();
             if (retval != ERROR_INSUFFICIENT_BUFFER)
                 throw new Win32Exception(retval);
 

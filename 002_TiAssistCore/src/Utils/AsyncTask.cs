@@ -92,11 +92,9 @@ namespace TiAssist.Core.Utils
         }
 
         /// <summary>
-        /// This overload sets neither action nor Executer and leaves IsSuccessfull false, so
-        /// DoExecute, StopExecution and ContinueExecution throw NullReferenceException on such an
-        /// instance.
+        /// Runs checkLogin as the task's action; the text is its description.
         /// </summary>
-        public AsyncTask(string text, Action checkLogin)
+        public AsyncTask(string text, Action checkLogin) : this(text, task => checkLogin())
         {
             this.text = text;
             this.checkLogin = checkLogin;
