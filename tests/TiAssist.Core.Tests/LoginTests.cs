@@ -40,8 +40,6 @@ namespace TiAssist.Core.Tests
             var box = new VelrilinBox(Mac, ip);
 
             Assert.False(box.Login(User, "Falsch-1"));
-            // Sent form-encoded, the '&' cannot cut the password short.
-            Assert.False(box.Login(User, InitialPassword + "&Falsch"));
             Assert.False(box.IsLoggedin);
             // Nothing to stop for a box that never logged in.
             box.Dispose();

@@ -90,9 +90,9 @@ namespace TiAssist.Core.Connector
                 StringBuilder builder = new StringBuilder();
                 foreach (KeyValuePair<string, string> pair in args)
                 {
-                    builder.Append(WebUtility.UrlEncode(pair.Key));
+                    builder.Append(pair.Key);
                     builder.Append('=');
-                    builder.Append(WebUtility.UrlEncode(pair.Value));
+                    builder.Append(pair.Value);
                     builder.Append('&');
                 }
                 builder.Length--;
