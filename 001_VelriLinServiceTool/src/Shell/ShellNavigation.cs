@@ -126,7 +126,8 @@ namespace VelriLin.ServiceTool.Shell
         public void SetPages()
         {
             // Help exists twice: here as a side page for GoToHelpPage, and as the last Pages
-            // entry. Both use the Help type, which Previous and ToggleButtonStates test for.
+            // entry. Both use the Help type, which ToggleButtonStates tests for; Previous tells
+            // the side page apart by CurrentNavPage.
             HelpPage = new ShellNavigationPage("Hilfe und Service", typeof(Help), false, "Help page");
             PrepareCTPage = new ShellNavigationPage("Kartenlesegerät vorbereiten", typeof(PrepareCardTerminalPage), true, "Hardware installieren");
             CardTerminalConnectPage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(ConnectCardTerminalPage), true, "Hardware installieren");
@@ -212,7 +213,7 @@ namespace VelriLin.ServiceTool.Shell
 
                 // GoToHelpPage leaves PageIndex unchanged, so Go() with no index reopens the Pages
                 // entry that was current when Help was opened.
-                if (type == typeof(Help))
+                if (type == typeof(Help) && CurrentNavPage == HelpPage)
                 {
                     Go();
                 }
@@ -287,9 +288,9 @@ namespace VelriLin.ServiceTool.Shell
             {
 
                 // Only indices 0, 3 and the last entry open without a box connection. The default
-                // -1 matches none of them, so Go() with no argument always asks for the login
-                // while VelrilinBoxInstance is null, whatever PageIndex is.
-                if (index != 0 && index != 3 && index != Pages.Count - 1 && (ShellContext.VelrilinBoxInstance == null))
+                // -1 stands for the current PageIndex.
+                int target = index == -1 ? PageIndex : index;
+                if (target != 0 && target != 3 && target != Pages.Count - 1 && (ShellContext.VelrilinBoxInstance == null))
                 {
 
                     ShellContext.Shell.Modal.Show(new VelriLin.ServiceTool.Modal.Content.LoginModal(), () =>
@@ -325,7 +326,7 @@ namespace VelriLin.ServiceTool.Shell
         /// <summary>
         /// Asks the box whether a new password is required before navigating to index (-1 keeps
         /// PageIndex). Any exception inside the try, including one from DoNavigate when no change
-        /// is needed, is swallowed and no navigation follows.
+        /// is needed, is logged and shown, and no navigation follows.
         /// </summary>
         public void DoChangePassword(int index = -1)
         {
@@ -365,8 +366,10 @@ namespace VelriLin.ServiceTool.Shell
                         }));
                     }
                 }
-                catch (Exception)
+                catch (Exception x)
                 {
+                    x.Handle("DoChangePassword");
+                    ShellContext.Shell.Modal.Show(new ModalMessage(VelriLin.ServiceTool.Properties.Resources.UpdateConnectionFailed), null, false);
                 }
             }));
         }

@@ -93,8 +93,8 @@ namespace VelriLin.ServiceTool.utils
                 {
                     string messageBoxText = "No Network Connectivity!";
                     MessageBox.Show(messageBoxText);
-                    return false;
                 }
+                return false;
             }
             catch
             {

@@ -226,10 +226,12 @@ namespace VelriLin.ServiceTool.Modal.Content
             if (DoFullCheck(passwordToCheck) && (Uri.EscapeDataString(pbOldPass.Password) == ShellContext.VelrilinBoxInstance.Password))
             {
                 pbRepeatPass.IsEnabled = true;
+                btnCheck.IsEnabled = pbRepeatPass.Password == pbNewPass.Password;
             }
             else
             {
                 pbRepeatPass.IsEnabled = false;
+                btnCheck.IsEnabled = false;
             }
         }
     }

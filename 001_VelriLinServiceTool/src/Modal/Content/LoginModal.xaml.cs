@@ -99,8 +99,8 @@ namespace VelriLin.ServiceTool.Modal.Content {
         string _kokoBoxNewIpAddressProposal;
 
         /// <summary>
-        /// Read from the text box once, in the constructor, and saved to Settings on each login
-        /// attempt.
+        /// Read from the text box in the constructor and again on each login attempt, which saves it
+        /// to Settings.
         /// </summary>
         private string UserName { get; set; }
 
@@ -214,7 +214,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                     }
                 }
 
-                IPList = InternalFindVelrilinBoxIpList();
+                IPList = velrilinBoxes.Select(b => b.IpAddress).ToList();
                 if (velrilinBoxes != null && velrilinBoxes.Count > 0) {
                     OnPropertyChanged("BwFindKonnektor_DoWork");
                     currentState = FindVelrilinBoxesState.FOUND_VELRILIN_BOX;
@@ -254,7 +254,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                 SetMacAddress(selectedVelrilinBox.MacAddress);
             }
             // The combo box is enabled only when there is more than one address to pick from.
-            if (cbIpSelect.HasItems && cbIpSelect.Items.Count > 1) cbIpSelect.IsEnabled = true;
+            if (IPList != null && IPList.Count > 1) cbIpSelect.IsEnabled = true;
             imgSpinnerIP.Visibility = Visibility.Hidden;
             // A disabled ImageAwesome receives no mouse input, so switching to manual entry is
             // possible only after the search has finished.
@@ -323,6 +323,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                 selectedVelrilinBox = velrilinBox;
 
                 Settings.Default.IP = KokoBoxNewIpAddress;
+                UserName = txtUserName.Text;
                 Settings.Default.UserName = UserName;
                 Settings.Default.Mac = KokoBoxMac;
                 Settings.Default.Save();
@@ -440,7 +441,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
         }
 
         private void CheckIP(IAsyncTask task) {
-            if (string.IsNullOrEmpty(ShellContext.NetworkInterfaceIpAddress) && TiAssist.Core.Utils.NetworkUtils.IsInternal(ShellContext.NetworkInterfaceIpAddress)) {
+            if (!string.IsNullOrEmpty(ShellContext.NetworkInterfaceIpAddress) && !TiAssist.Core.Utils.NetworkUtils.IsInternal(ShellContext.NetworkInterfaceIpAddress)) {
                 task.Failure("IP is in public range!");
             }
         }
@@ -466,8 +467,8 @@ namespace VelriLin.ServiceTool.Modal.Content {
         }
 
         /// <summary>
-        /// Stores both the interface address and the DHCP result in ShellContext. btnCheck_Click
-        /// reads NetworkIsDhcpEnabled to decide ChangeIP.
+        /// Stores both the interface address and the DHCP result in ShellContext; without a matching
+        /// interface only the address. btnCheck_Click reads NetworkIsDhcpEnabled to decide ChangeIP.
         /// </summary>
         private void CheckDhcp(TiAssist.Core.Utils.IAsyncTask task) {
             bool isDhcpEnabled = false;
@@ -496,6 +497,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
 
                 if (network == null) {
                     task.Failure("No Network Interface!");
+                    return;
                 }
 
                 if (network.GetIPProperties().GetIPv4Properties().IsDhcpEnabled) {
@@ -613,9 +615,12 @@ namespace VelriLin.ServiceTool.Modal.Content {
                         // FindResource throws if the style is missing; the outer catch then shows
                         // lblError.
                         lblError.Style = this.FindResource("InvalidResultLabel") as Style;
+                        lblError.Visibility = Visibility.Visible;
+                        LoginWait.Visibility = Visibility.Hidden;
                         UpdateUI();
                     }
-
+                    // Manual entry logs in only through the task above; an invalid address stops here.
+                    return;
                 }
                 //login to proceed;
                 Logger.Info("Atempting Log in to:" + KokoBoxNewIpAddress);
@@ -644,6 +649,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                 execute();
             } catch(Exception) {
                 lblError.Visibility = Visibility.Visible;
+                LoginWait.Visibility = Visibility.Hidden;
             }
         }
 

@@ -226,7 +226,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     break;
                 case FindVelrilinBoxesState.MODIFIED_VELRILIN_BOX:
                     //Die IP Validierung ist aktiv, aber die IP wurde von innen geändert
-                    btnValidate.IsEnabled = true;
+                    // Stays disabled while a validation still runs; RunWorkerCompleted enables it.
+                    btnValidate.IsEnabled = !bwValidateKonnektor.IsBusy;
                     btnValidate.Visibility = Visibility.Visible;
                     gridAfterSearch.Visibility = Visibility.Visible;
                     break;
@@ -381,10 +382,16 @@ namespace VelriLin.ServiceTool.Wizard.Content
         }
 
         /// <summary>
-        /// Runs on the UI thread after DoWork has set currentState, so the result is shown here.
+        /// Runs on the UI thread after DoWork has set currentState, so the result is shown here. If
+        /// the address was edited meanwhile, the result belongs to the old one and is dropped.
         /// </summary>
         private void BwValidateKonnektor_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (txtIpAddress.Text != (string)e.Result)
+            {
+                currentState = FindVelrilinBoxesState.MODIFIED_VELRILIN_BOX;
+                selectedVelrilinBox = null;
+            }
             UpdateUI();
         }
 
@@ -395,8 +402,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
         private void BwValidateKonnektor_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Any exception from ping, MAC lookup, box creation or login ends in
-            // INVALID_VELRILIN_BOX.
+            // A failed login, or any exception from ping, MAC lookup, box creation or login, ends
+            // in INVALID_VELRILIN_BOX.
             try
             {
                 using (var p = new Ping())
@@ -404,14 +411,15 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     PingReply reply = p.Send(IpToValidate, 100);
                 }
                 var mac = IPMacMapper.FindMacFromIPAddress(IpToValidate);
-                SelectVelrilinBoxAndLogin(new VelrilinBox(mac, IpToValidate));
-                currentState = FindVelrilinBoxesState.VALIDATION_SUCCESS;
+                currentState = SelectVelrilinBoxAndLogin(new VelrilinBox(mac, IpToValidate))
+                    ? FindVelrilinBoxesState.VALIDATION_SUCCESS : FindVelrilinBoxesState.INVALID_VELRILIN_BOX;
             }
             catch (Exception ex)
             {
                 ex.Handle($"{nameof(BwValidateKonnektor_DoWork)}");
                 currentState = FindVelrilinBoxesState.INVALID_VELRILIN_BOX;
             }
+            e.Result = IpToValidate;
             IpToValidate = null;
         }
 

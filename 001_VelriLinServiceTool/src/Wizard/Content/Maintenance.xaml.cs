@@ -127,6 +127,9 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
             timer.Stop();
             timer.Close();
+            // Released once the restart is over; the next restart click subscribes again.
+            ((VelrilinBox)sender).ConnectionLost -= VelrilinBoxInstance_ConnectionLost;
+            ((VelrilinBox)sender).ConnectionEstablished -= VelrilinBoxInstance_ConnectionEstablished;
 
             Logger.Info(Properties.Resources.LoggingConnectionReestablished);
             Validate();
@@ -168,6 +171,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
                 } catch (Exception ex)
                 {
+                    Logger.Error(ex);
                 }
             });
         }
@@ -286,8 +290,10 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     string fallbackIp = ResourceUtil.GetExp(() => TiAssistCore.FallbackIpAddress);
                     NetworkUtils.RemoveFallbackNetworkAddress(ShellContext.NetworkAdapterName, fallbackIp);
                 }
-            } catch (Exception ex) { }
+            } catch (Exception ex) { Logger.Error(ex); }
 
+            // Re-enables the buttons so the certificate run can be started again.
+            ShellContext.AllowNavigation = true;
             updateStatus(e.Error.Message);
 
             

@@ -25,6 +25,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages
         private PairingModal Popup { get; set; }
         private SetTerminalAdminPasswordModal PassPopUp { get; set; }
         public List<CardTerminalModel> CardTerminals { get; private set; }
+        private List<CardTerminalModel> BoxCardTerminals { get; set; }
 
         /// <summary>
         /// Listing terminals needs a logged-in connector. Without a session the login modal comes
@@ -67,8 +68,11 @@ namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages
 
         public void temp(IAsyncTask asyncTask)
         {
-            var client = new System.Net.Sockets.UdpClient("8.8.8.8", 80);
-            var ip = ((System.Net.IPEndPoint)client.Client.LocalEndPoint).Address.ToString();
+            string ip;
+            using (var client = new System.Net.Sockets.UdpClient("8.8.8.8", 80))
+            {
+                ip = ((System.Net.IPEndPoint)client.Client.LocalEndPoint).Address.ToString();
+            }
             var list = VelrilinResolver.FindDraveZaBoxes(ip, false);
             if (list != null && list.Count > 0)
             {
@@ -109,8 +113,10 @@ namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages
             {
                 CTResponseModel response = ShellContext.VelrilinBoxInstance.GetCardTerminals();
 
-                // Terminals already ACTIV are dropped. The rest are numbered from 1 in server
-                // order, so three unpaired terminals get INDEX 1, 2 and 3.
+                // Terminals already ACTIV are dropped from the list shown; GetValidation reads all
+                // rows. The rest are numbered from 1 in server order, so three unpaired terminals
+                // get INDEX 1, 2 and 3.
+                this.BoxCardTerminals = response.rows;
                 this.CardTerminals = response.rows.Where(x => x.CORRELATION != TerminalCorrelationEnum.ACTIV.ToString()).ToList();
                 int index = 1;
                 this.CardTerminals.ForEach(card => card.INDEX = index++);
@@ -374,9 +380,9 @@ namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages
         public override WizardValidationResult GetValidation()
         {
             Boolean hasValidCT = false;
-            if (CardTerminals != null && CardTerminals.Count > 0)
+            if (BoxCardTerminals != null && BoxCardTerminals.Count > 0)
             {
-                foreach (var terminal in CardTerminals)
+                foreach (var terminal in BoxCardTerminals)
                 {
                     if (terminal.CORRELATION == TerminalCorrelationEnum.ACTIV.ToString())
                     {
