@@ -128,6 +128,9 @@ namespace VelriLin.ServiceTool.Controls
 
         protected void OnUpdateFinished()
         {
+            // The update is over, so the control stops following the box's connection.
+            ShellContext.VelrilinBoxInstance.ConnectionLost -= UpdateStatus_ConnectionLost;
+            ShellContext.VelrilinBoxInstance.ConnectionEstablished -= UpdateStatus_ConnectionEstablished;
             isUpdating = false;
             UpdateFinished?.Invoke();
         }
@@ -304,11 +307,13 @@ namespace VelriLin.ServiceTool.Controls
         }
 
         /// <summary>
-        /// Reconnecting after the restart is taken as success; the step is set to 7 last, so the
-        /// bar fills only after the message is shown.
+        /// Reconnecting after the restart is taken as success, unless the box reported a failed
+        /// update or the connection was never lost; the step is set to 7 last, so the bar fills
+        /// only after the message is shown.
         /// </summary>
         private void UpdateStatus_ConnectionEstablished(object sender, System.EventArgs e)
         {
+            if (!lostConectionWhileUpdating || !IsValid) return;
             OnUpdateFinished();
             UpdateStatus = "Update erfolgreich installiert";
             UpdateStep = 7;

@@ -61,6 +61,24 @@ namespace VelriLin.ServiceTool.Controls
 
             ShellContext.VelrilinBoxInstance.ConnectionLost += VelrilinBoxInstance_ConnectionLost;
             ShellContext.VelrilinBoxInstance.ConnectionEstablished += VelrilinBoxInstance_ConnectionEstablished;
+            // A row taken off screen lets go of the box and takes it up again when shown.
+            Unloaded += (s, e) => SetBoxHandlers(false);
+            Loaded += (s, e) => SetBoxHandlers(true);
+        }
+
+        /// <summary>
+        /// Removing first keeps the handlers from being added twice. Without a box, as after a
+        /// password change, there is nothing to do.
+        /// </summary>
+        private void SetBoxHandlers(bool add)
+        {
+            var box = ShellContext.VelrilinBoxInstance;
+            if (box == null) return;
+            box.ConnectionLost -= VelrilinBoxInstance_ConnectionLost;
+            box.ConnectionEstablished -= VelrilinBoxInstance_ConnectionEstablished;
+            if (!add) return;
+            box.ConnectionLost += VelrilinBoxInstance_ConnectionLost;
+            box.ConnectionEstablished += VelrilinBoxInstance_ConnectionEstablished;
         }
 
         private void VelrilinBoxInstance_ConnectionEstablished(object sender, EventArgs e)

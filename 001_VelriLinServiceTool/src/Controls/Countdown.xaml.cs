@@ -77,6 +77,8 @@ namespace VelriLin.ServiceTool.Controls
 
         private void Countdown_Loaded(object sender, RoutedEventArgs e)
         {
+            // A repeated Loaded first stops the timers of the start before.
+            Stop();
             // The full Seconds value shows until the first tick.
             TimeLeft = Seconds;
             DelayStart();
@@ -140,11 +142,13 @@ namespace VelriLin.ServiceTool.Controls
         /// </summary>
         internal void Stop()
         {
-            // This does nothing if the countdown never started or has already stopped.
+            // This does nothing if the countdown never started or has already stopped. A delay
+            // still running is stopped too, so it cannot start the countdown later.
             if (Timer != null && Timer.IsEnabled)
             {
                 Timer.Stop();
             }
+            DelayTimer?.Stop();
         }
 
         /// <summary>

@@ -74,8 +74,9 @@ namespace VelriLin.ServiceTool.Controls
                 // way.
                 OnPropertyChanged(nameof(Init));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.Error(ex);
                 // Any failure shows the message. Terminals already added stay in the list beneath
                 // it.
                 pnlMessage.Visibility = Visibility.Visible;

@@ -75,8 +75,7 @@ namespace VelriLin.ServiceTool.Controls
 					else
 					{
 						// Compares versions part by part as numbers, so 1.10 beats 1.9; if the
-						// shared parts are equal, the version seen first is kept, e.g. 2.1 stays
-						// ahead of 2.1.3.
+						// shared parts are equal, the longer version wins, e.g. 2.1.3 beats 2.1.
 						var box_FW = boxUpdate.FW_VERSION.Split('.');
 						var item_FW = item.FW_VERSION.Split('.');
 						var minLength = 1;
@@ -99,17 +98,21 @@ namespace VelriLin.ServiceTool.Controls
 							{
 								break;
 							}
+							else if (i == minLength - 1 && item_FW.Length > box_FW.Length)
+							{
+								boxUpdate = item;
+							}
 						}
 					}
 
 				}
 
 				// While an install is running, the page is built without a box update so the
-				// detail control follows the live install; this call happens on the calling
-				// thread, not through the dispatcher.
+				// detail control follows the live install; like the call below, it runs through the
+				// dispatcher.
 				if (ShellContext.VelrilinBoxInstance.IsUpdateInstalling())
 				{
-					Init(ShellContext.VelrilinBoxInstance, ShellContext.VelrilinBoxInstance.GetCardTerminalUpdateInfo(), null); 
+					Application.Current.Dispatcher.Invoke(() => Init(ShellContext.VelrilinBoxInstance, ShellContext.VelrilinBoxInstance.GetCardTerminalUpdateInfo(), null));
 					return;
 				}
 			}
@@ -127,8 +130,13 @@ namespace VelriLin.ServiceTool.Controls
 
 		public void Init(VelrilinBox box, CTCardUpdateModel CTList, UpdateResponse boxUpdate)
 		{
+			// A repeated load replaces the entries of the one before.
+			foreach (var ctDetails in InnerCTList) pnlMain.Children.Remove(ctDetails);
+			InnerCTList.Clear();
+
 			if (!ShellContext.VelrilinBoxInstance.IsUpdateInstalling() && boxUpdate != null && boxUpdate.IS_NEWER)
 			{
+				if (BoxUpdate != null) pnlMain.Children.Remove(BoxUpdate);
 				AlrerelBoxUpdateDetailUI KBUdetails = new AlrerelBoxUpdateDetailUI(boxUpdate);
 				pnlMain.Children.Add(KBUdetails);
 
@@ -140,9 +148,9 @@ namespace VelriLin.ServiceTool.Controls
 			}
 
 			// Only terminals marked connected with "ja" are listed, in any letter case.
-			var terminalIds = ShellContext.VelrilinBoxInstance.GetCardTerminals().rows.Where(x => x.CONNECTED.ToLower() == "ja").Select(x => x.CTID).ToList();
+			var terminalIds = (ShellContext.VelrilinBoxInstance.GetCardTerminals()?.rows ?? new List<CardTerminalModel>()).Where(x => x.CONNECTED.ToLower() == "ja").Select(x => x.CTID).ToList();
 
-			var connectedTerminals = ShellContext.VelrilinBoxInstance.GetCardTerminals().rows.Where(x => x.CONNECTED.ToLower() == "ja").ToList();
+			var connectedTerminals = (ShellContext.VelrilinBoxInstance.GetCardTerminals()?.rows ?? new List<CardTerminalModel>()).Where(x => x.CONNECTED.ToLower() == "ja").ToList();
 
 			Logger.Info(CTList);
 

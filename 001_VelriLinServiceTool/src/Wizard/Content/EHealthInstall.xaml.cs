@@ -50,8 +50,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
         const string formatStringWithBranding = @" rootsystem=""{0}"" version=""{5}"" ip=""{4}"" mandant={1} clientSystem={2} workplace={3} userId=1";
 
         /// <summary>
-        /// While true, CheckAllCmb does nothing, so automatic selections made during the initial
-        /// fill never enable the start button.
+        /// While true, CheckAllCmb does nothing; it runs once when the initial fill is done, so
+        /// options preselected there count as well.
         /// </summary>
         bool calledFromLoading = true;
         public EHealthInstall()
@@ -109,6 +109,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 }
 
                 calledFromLoading = false;
+                CheckAllCmb();
             }));
 
 
@@ -130,11 +131,20 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     {
                         ShellContext.Shell.Modal.Show(new ModalMessage(Properties.Resources.UpdateConnectionFailed));
                         // Without the bundled zip the editor cannot be started, so the step ends
-                        // here.
+                        // here and the button comes back.
+                        imgSpinnerIP.Visibility = Visibility.Collapsed;
+                        btnStart.Visibility = Visibility.Visible;
                         return;
                     }
 
-                    ZipFile.ExtractToDirectory(eheZip, eheDirectory);
+                    // Files left from an earlier install are overwritten.
+                    using (var archive = ZipFile.OpenRead(eheZip))
+                        foreach (var entry in archive.Entries)
+                        {
+                            var target = Path.Combine(eheDirectory, entry.FullName);
+                            Directory.CreateDirectory(Path.GetDirectoryName(target));
+                            if (entry.Name != "") entry.ExtractToFile(target, true);
+                        }
                 }
 
                 // Only creates the shortcut when it is absent, so an existing one is not
@@ -195,6 +205,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
                 processCd.StartInfo = startInfoCd;
                 processCd.Start();
+                // The editor keeps running; only the handle is released.
+                processCd.Dispose();
             }
             catch (Exception ex)
             {
@@ -251,13 +263,12 @@ namespace VelriLin.ServiceTool.Wizard.Content
         {
             if (calledFromLoading) return;
 
-            // Index 0 of cmbConfig does not count as a choice. This only ever enables the button;
-            // nothing here disables it again.
-            if ((Properties.Settings.Default.ResellerVersion || cmbConfig.SelectedIndex > 0) &&
+            // Index 0 of cmbConfig does not count as a choice. The button is enabled only while
+            // every box holds a choice.
+            btnStart.IsEnabled = (Properties.Settings.Default.ResellerVersion || cmbConfig.SelectedIndex > 0) &&
                 cmbClientsystem.SelectedIndex > -1 &&
                 cmbMandaten.SelectedIndex > -1 &&
-                cmbWorkstation.SelectedIndex > -1)
-                btnStart.IsEnabled = true;
+                cmbWorkstation.SelectedIndex > -1;
         }
 
         private void cmbConfig_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -214,8 +214,8 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     filename = "..\\config" + filenameTemp + ".p7e";
 
                     //download P7E
-                    zipStream = ShellContext.VelrilinBoxInstance.GenerateAndDownloadP7E(cfgResponse["token"]);
                     // File.Create overwrites any existing file with the same name.
+                    using (zipStream = ShellContext.VelrilinBoxInstance.GenerateAndDownloadP7E(cfgResponse["token"]))
                     using (FileStream fileStream = File.Create(filename))
                     {
                         zipStream.CopyTo(fileStream);

@@ -57,6 +57,11 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages {
             }
             catch (Exception) {
                 Logger.Error("Async activity failed for UpdateWizardCTUpdatePage");
+                // The wizard must not hang here: the spinner goes and Next is enabled.
+                System.Windows.Application.Current.Dispatcher.Invoke(delegate {
+                    imgLoadingCT.Visibility = System.Windows.Visibility.Hidden;
+                    btnNext.IsEnabled = true;
+                });
             }
         }
 

@@ -252,7 +252,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
             {
 
 
-                Stream P7Estream = ShellContext.VelrilinBoxInstance.GenerateAndDownloadP7E(res["token"]);
+                using (Stream P7Estream = ShellContext.VelrilinBoxInstance.GenerateAndDownloadP7E(res["token"]))
                 using (FileStream file = File.Create(path))
                 {
                     P7Estream.CopyTo(file);

@@ -175,6 +175,10 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                         {
                             break;
                         }
+                        else if (i == minLength - 1 && sb2.Length > sb1.Length)
+                        {
+                            highestUpdate = box;
+                        }
                     }
                 }
             }
@@ -198,6 +202,10 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
 
         protected void OnUpdateFinished()
         {
+            // The update is over, so the page stops following the box's connection.
+            ShellContext.VelrilinBoxInstance.ConnectionLost -= UpdateStatus_ConnectionLost;
+            ShellContext.VelrilinBoxInstance.ConnectionEstablished -= UpdateStatus_ConnectionEstablished;
+
             if (IsValid)
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -510,8 +518,12 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
 
         void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
             try
             {
+                if (e.Cancelled || e.Error != null)
+                    throw e.Error ?? new OperationCanceledException();
+
                 DoUpload();
                 GetHighestVersionUpdate(ShellContext.VelrilinBoxInstance.GetUpdateInfo());
 
@@ -523,6 +535,10 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
             catch (Exception ex)
             {
                 Logger.Error(ex);
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    ShellContext.Shell.Modal.Show(new ModalMessage(VelriLin.ServiceTool.Properties.Resources.UpdateFailed));
+                }));
             }
         }
 
@@ -568,13 +584,15 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
             catch (Exception ex)
             {
                 Logger.Error(ex);
+                throw;
             }
             finally
             {
                 if (File.Exists(archiveName))
                     File.Delete(archiveName);
 
-                Directory.Delete(destinationFolder, true);
+                if (Directory.Exists(destinationFolder))
+                    Directory.Delete(destinationFolder, true);
             }
 
         }
@@ -720,7 +738,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                         }
                     }
                 }
-                while (UpdateStep < 10 && model.UPDATE_STATUS_STEP < 6);
+                while (UpdateStep < 10 && (model == null || model.UPDATE_STATUS_STEP < 6));
 
                 Logger.Info("Closing Aditional Message Box");
                 if (thread.IsAlive)
