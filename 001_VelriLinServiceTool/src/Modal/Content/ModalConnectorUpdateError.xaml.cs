@@ -301,6 +301,12 @@ namespace VelriLin.ServiceTool.Modal.Content
                         path += ".pdf";
                     document.Save(path);
                 }
+                else
+                {
+                    // When the dialog is cancelled, the report is still written, as
+                    // ErrorReport.pdf relative to the current working directory.
+                    document.Save("ErrorReport.pdf");
+                }
         }
     }
 }

@@ -137,11 +137,12 @@ namespace VelriLin.ServiceTool.Wizard.Content
                         return;
                     }
 
-                    // Files left from an earlier install are overwritten.
+                    // Files left from an earlier install are overwritten; entries stay inside the folder.
                     using (var archive = ZipFile.OpenRead(eheZip))
                         foreach (var entry in archive.Entries)
                         {
-                            var target = Path.Combine(eheDirectory, entry.FullName);
+                            var target = Path.GetFullPath(Path.Combine(eheDirectory, entry.FullName));
+                            if (!target.StartsWith(Path.GetFullPath(eheDirectory))) continue;
                             Directory.CreateDirectory(Path.GetDirectoryName(target));
                             if (entry.Name != "") entry.ExtractToFile(target, true);
                         }
