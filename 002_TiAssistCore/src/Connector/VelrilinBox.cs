@@ -151,9 +151,9 @@ namespace TiAssist.Core.Connector
                     // ending in '.', '-', '_' or whitespace. For example, "KT 01" passes, while
                     // "KT_" and a 33-character name fail.
                     matchPattern = @"^[a-zA-Z0-9äÄöÖüÜ\.\-_\s]{1,32}(?<!\.|-|_|\s)$";
-                    var um = new Regex(matchPattern);
-                    var uMatch = um.Match(terminal.HOSTNAME);
-                    if (! uMatch.Success)
+                    var regex = new Regex(matchPattern);
+                    var match = regex.Match(terminal.HOSTNAME);
+                    if (! match.Success)
                     {
                         Logger.Info("Invalid KT name :" + terminal.HOSTNAME);
                         return true;
@@ -625,11 +625,11 @@ namespace TiAssist.Core.Connector
             data.Add(ResourceUtil.GetExp(() => TiAssistCore.LoginKeyText), ResourceUtil.GetExp(() => TiAssistCore.LoginValueText));
             if (_velrilinRequest.GetType() == typeof(VelrilinRequestV2))
             {
-                using (var authToken1 = _velrilinRequest.PostFormBody(IpAddress, ResourceUtil.GetExp(() => TiAssistCore.LoginUriSuffix), data, false))
+                using (var loginResponse = _velrilinRequest.PostFormBody(IpAddress, ResourceUtil.GetExp(() => TiAssistCore.LoginUriSuffix), data, false))
                 {
                     try
                     {
-                        ((VelrilinRequestV2)_velrilinRequest).ResetSessionIdCookie(authToken1, IpAddress);
+                        ((VelrilinRequestV2)_velrilinRequest).ResetSessionIdCookie(loginResponse, IpAddress);
                         // For V2, a successful login needs this exact sequence: reset the session
                         // cookie from the login response, load the root page, then fetch the start
                         // page to obtain a token. Failure to get the token is ignored, and the
@@ -643,9 +643,9 @@ namespace TiAssist.Core.Connector
                         // Only a 303 redirect counts as an answer. Its Location header decides the
                         // result: any Location containing "error" means rejected credentials. Any
                         // other status falls through to the final return false.
-                        if (authToken1.StatusCode == HttpStatusCode.SeeOther)
+                        if (loginResponse.StatusCode == HttpStatusCode.SeeOther)
                         {
-                            if (!authToken1.Headers["Location"].ToString().Contains("error"))
+                            if (!loginResponse.Headers["Location"].ToString().Contains("error"))
                             {
                                 // The order here matters. State and credentials are stored before
                                 // the checker starts, because checkConnection reuses Username and
@@ -929,12 +929,12 @@ namespace TiAssist.Core.Connector
             {
                 // The request to the device itself only serves to fill ServicePoint.Certificate
                 // with the device's TLS server certificate. The response is closed right away.
-                var webd = (HttpWebRequest) WebRequest.Create(_velrilinRequest.GetFormatedIP(IpAddress));
-			    webd.GetResponse().Close();
-			    var certi = webd.ServicePoint.Certificate.Subject;
-                if (certi.Contains("CN="))
+                var deviceRequest = (HttpWebRequest) WebRequest.Create(_velrilinRequest.GetFormatedIP(IpAddress));
+			    deviceRequest.GetResponse().Close();
+			    var subject = deviceRequest.ServicePoint.Certificate.Subject;
+                if (subject.Contains("CN="))
                 {
-                    var newString = certi.Remove(0, certi.IndexOf("CN="));
+                    var newString = subject.Remove(0, subject.IndexOf("CN="));
                     // The serial is the text between "CN=" and the first hyphen after it. After
                     // the Remove, "CN=" starts at index 0 and '=' is at index 2, so the length is
                     // the hyphen index minus 3. For example, "CN=ABC123-x" has its hyphen at 9,
@@ -943,13 +943,13 @@ namespace TiAssist.Core.Connector
                     var serialNumber = newString.Substring(newString.IndexOf("CN=") + 3, newString.IndexOf('-') - newString.IndexOf('=') - 1 );
                     Logger.Info("Serial Number : "+serialNumber);
 
-                    var sendRepo = (HttpWebResponse) WebRequest.Create($"http://rollout.example/tiassist/servicetool/version?id=kocoservicetool&version={FWVersion}&sn={serialNumber}").GetResponse();
-                    var garbage =  new StreamReader(sendRepo.GetResponseStream()).ReadToEnd();
-                    sendRepo.Close();
+                    var reportResponse = (HttpWebResponse) WebRequest.Create($"http://rollout.example/tiassist/servicetool/version?id=kocoservicetool&version={FWVersion}&sn={serialNumber}").GetResponse();
+                    var reply =  new StreamReader(reportResponse.GetResponseStream()).ReadToEnd();
+                    reportResponse.Close();
                     Logger.Info("Sent call to :" + $"http://rollout.example/tiassist/servicetool/version?id=kocoservicetool&version={FWVersion}&sn={serialNumber}");
 
                     // Success means the reply text contains "OK" anywhere.
-                    return garbage.Contains("OK");
+                    return reply.Contains("OK");
                 }
                 return false;
             }
@@ -964,15 +964,15 @@ namespace TiAssist.Core.Connector
         {
             try
             {
-                var webd = (HttpWebRequest)WebRequest.Create(_velrilinRequest.GetFormatedIP(IpAddress));
-                webd.GetResponse().Close();
-                var certi = webd.ServicePoint.Certificate.Subject;
+                var deviceRequest = (HttpWebRequest)WebRequest.Create(_velrilinRequest.GetFormatedIP(IpAddress));
+                deviceRequest.GetResponse().Close();
+                var subject = deviceRequest.ServicePoint.Certificate.Subject;
                 // The device request above still runs, so an unreachable device throws before
                 // Address is contacted.
-                var sendRepo = (HttpWebResponse)WebRequest.Create( Address).GetResponse();
-                var garbage = new StreamReader(sendRepo.GetResponseStream()).ReadToEnd();
-                sendRepo.Close();
-                return garbage.Contains("OK");
+                var reportResponse = (HttpWebResponse)WebRequest.Create( Address).GetResponse();
+                var reply = new StreamReader(reportResponse.GetResponseStream()).ReadToEnd();
+                reportResponse.Close();
+                return reply.Contains("OK");
             }
             catch (Exception ex)
             {
@@ -1170,11 +1170,11 @@ namespace TiAssist.Core.Connector
 
         public StoreMessageResponseModel SetManagementOnline(VelrilinStates isOnline)
         {
-            var retrievedTEL = string.Empty;
+            var retrievedText = string.Empty;
             // The management read has a 30000 ms (30 second) timeout.
             using (var response = _velrilinRequest.Get(IpAddress, $"{ResourceUtil.GetExp(() => TiAssistCore.ManagementRetrieveUriSuffix)}?_={DateTime.Now.Ticks}", "application/json",30000,false))
             {
-                retrievedTEL = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                retrievedText = new StreamReader(response.GetResponseStream()).ReadToEnd();
                 // A redirect to the login page means the session is gone. A redirect to an error
                 // page carries the body read above into the message.
                 if (response.Headers["Location"] != null)
@@ -1191,7 +1191,7 @@ namespace TiAssist.Core.Connector
                     {
                         return new StoreMessageResponseModel
                         {
-                            MESSAGE = $"Error - {retrievedTEL}",
+                            MESSAGE = $"Error - {retrievedText}",
                             OK = false
                         };
                     }
@@ -1201,9 +1201,9 @@ namespace TiAssist.Core.Connector
             // This is a read-modify-write: the full management model is posted back with only
             // MGM_LU_ONLINE changed, so the other settings keep their current values. The online
             // flag is sent as the enum member name.
-            if (!string.IsNullOrEmpty(retrievedTEL))
+            if (!string.IsNullOrEmpty(retrievedText))
             {
-                var retrievedManagement = JsonConvert.DeserializeObject<AdministrationManagementModel>(retrievedTEL);
+                var retrievedManagement = JsonConvert.DeserializeObject<AdministrationManagementModel>(retrievedText);
                 retrievedManagement.MGM_LU_ONLINE = isOnline.ToString();
                 using (var response = _velrilinRequest.PostJsonBody<AdministrationManagementModel>(IpAddress, ResourceUtil.GetExp(() => TiAssistCore.ManagementStoreUriSuffix), retrievedManagement))
                 {
@@ -1332,56 +1332,57 @@ namespace TiAssist.Core.Connector
             return JsonConvert.DeserializeObject<OKModel>(new StreamReader(response.GetResponseStream()).ReadToEnd());
         }
 
-        public bool SetUpdateForSpecifiedTime(UpdateResponse CTUDR, CardTerminalUpdateResponse CT)
+        public bool SetUpdateForSpecifiedTime(UpdateResponse connectorUpdate, CardTerminalUpdateResponse terminalUpdate)
         {
             try
             {
                 Dictionary<string, object> dynamicJsonBody = new Dictionary<string, object>();
 
                 Dictionary<string, string> ConnectorDict = new Dictionary<string, string>();
-                if (CTUDR != null)
+                if (connectorUpdate != null)
                 {
-                    ConnectorDict.Add("check", CTUDR.check.ToString());
+                    ConnectorDict.Add("check", connectorUpdate.check.ToString());
 
                     // An EXECUTIONTIME of 100 or less is sent as a JSON null, so the device gets
                     // no scheduled time. For example, 0 is sent as null and 1700 is sent as
                     // "1700".
-                    if (CTUDR.EXECUTIONTIME <= 100)
+                    if (connectorUpdate.EXECUTIONTIME <= 100)
                     {
                         ConnectorDict.Add("EXECUTIONTIME", null);
                     }
                     else
                     {
-                        ConnectorDict.Add("EXECUTIONTIME", CTUDR.EXECUTIONTIME.ToString());
+                        ConnectorDict.Add("EXECUTIONTIME", connectorUpdate.EXECUTIONTIME.ToString());
                     }
                     // These ToString calls throw on a null field. The catch then turns that into a
                     // false return, and no request is sent.
-                    ConnectorDict.Add("FW_VERSION", CTUDR.FW_VERSION.ToString());
-                    ConnectorDict.Add("FW_VERSION_CURRENT", CTUDR.FW_VERSION_CURRENT.ToString());
-                    ConnectorDict.Add("HW_VERSION", CTUDR.HW_VERSION.ToString());
-                    ConnectorDict.Add("IS_NEWER", CTUDR.IS_NEWER.ToString());
-                    ConnectorDict.Add("SHORTNAME", CTUDR.SHORTNAME.ToString());
-                    ConnectorDict.Add("UPDATE_ID", CTUDR.UPDATE_ID.ToString());
-                    ConnectorDict.Add("UPDATE_ID_SUFFIX", CTUDR.UPDATE_ID_SUFFIX.ToString());
-                    ConnectorDict.Add("VENDOR_ID", CTUDR.VENDOR_ID.ToString());
+                    ConnectorDict.Add("FW_VERSION", connectorUpdate.FW_VERSION.ToString());
+                    ConnectorDict.Add("FW_VERSION_CURRENT", connectorUpdate.FW_VERSION_CURRENT.ToString());
+                    ConnectorDict.Add("HW_VERSION", connectorUpdate.HW_VERSION.ToString());
+                    ConnectorDict.Add("IS_NEWER", connectorUpdate.IS_NEWER.ToString());
+                    ConnectorDict.Add("SHORTNAME", connectorUpdate.SHORTNAME.ToString());
+                    ConnectorDict.Add("UPDATE_ID", connectorUpdate.UPDATE_ID.ToString());
+                    ConnectorDict.Add("UPDATE_ID_SUFFIX", connectorUpdate.UPDATE_ID_SUFFIX.ToString());
+                    ConnectorDict.Add("VENDOR_ID", connectorUpdate.VENDOR_ID.ToString());
                     dynamicJsonBody.Add("CONNUPDATE", ConnectorDict);
                 }
 
                 Dictionary<string, string> cardUpdates = new Dictionary<string, string>();
-                if (CT != null)
+                if (terminalUpdate != null)
                 {
-                    cardUpdates.Add("HW_VERSION", CT.HW_VERSION);
-                    cardUpdates.Add("CTID", CT.CTID);
-                    cardUpdates.Add("SHORTNAME", CT.SHORTNAME);
-                    cardUpdates.Add("FW_VERSION_CURRENT", CT.FW_VERSION_CURRENT);
-                    cardUpdates.Add("UPDATE_ID", CT.UPDATE_ID);
-                    cardUpdates.Add("IS_NEWER", CT.IS_NEWER.ToString());
-                    cardUpdates.Add("check", CT.check.ToString());
-                    cardUpdates.Add("FW_VERSION", CT.FW_VERSION);
-                    cardUpdates.Add("UPDATE_ID_SUFFIX", CT.UPDATE_ID_SUFFIX);
-                    cardUpdates.Add("VENDOR_ID", CT.VENDOR_ID);
+                    cardUpdates.Add("HW_VERSION", terminalUpdate.HW_VERSION);
+                    cardUpdates.Add("CTID", terminalUpdate.CTID);
+                    cardUpdates.Add("SHORTNAME", terminalUpdate.SHORTNAME);
+                    cardUpdates.Add("FW_VERSION_CURRENT", terminalUpdate.FW_VERSION_CURRENT);
+                    cardUpdates.Add("UPDATE_ID", terminalUpdate.UPDATE_ID);
+                    cardUpdates.Add("IS_NEWER", terminalUpdate.IS_NEWER.ToString());
+                    cardUpdates.Add("check", terminalUpdate.check.ToString());
+                    cardUpdates.Add("FW_VERSION", terminalUpdate.FW_VERSION);
+                    cardUpdates.Add("UPDATE_ID_SUFFIX", terminalUpdate.UPDATE_ID_SUFFIX);
+                    cardUpdates.Add("VENDOR_ID", terminalUpdate.VENDOR_ID);
                     // CTUPDATES is always present in the body: either a list with exactly one
-                    // terminal entry, or null. CONNUPDATE is left out entirely when CTUDR is null.
+                    // terminal entry, or null. CONNUPDATE is left out entirely when connectorUpdate is
+                    // null.
                     dynamicJsonBody.Add("CTUPDATES", new List<Dictionary<string, string>>());
                     ((List<Dictionary<string, string>>) dynamicJsonBody["CTUPDATES"]).Add(cardUpdates);
                 }
