@@ -145,13 +145,11 @@ namespace TiAssist.Core.Connector
                     {
                         return true;
                     }
-                    var matchPattern = "";
                     // A valid name is 1 to 32 characters long, made of ASCII letters, digits,
                     // German umlauts, '.', '-', '_' or whitespace. The lookbehind forbids a name
                     // ending in '.', '-', '_' or whitespace. For example, "KT 01" passes, while
                     // "KT_" and a 33-character name fail.
-                    matchPattern = @"^[a-zA-Z0-9äÄöÖüÜ\.\-_\s]{1,32}(?<!\.|-|_|\s)$";
-                    var regex = new Regex(matchPattern);
+                    var regex = new Regex(@"^[a-zA-Z0-9äÄöÖüÜ\.\-_\s]{1,32}(?<!\.|-|_|\s)$");
                     var match = regex.Match(terminal.HOSTNAME);
                     if (! match.Success)
                     {
@@ -432,8 +430,7 @@ namespace TiAssist.Core.Connector
                         mandantwide = true
                     };
                     eventService.ClientCertificates.Add(SoapCertificate);
-                    var response = eventService.GetCards(parameters);
-                    return response;
+                    return eventService.GetCards(parameters);
                 }
             }
             catch (Exception e)
@@ -492,8 +489,7 @@ namespace TiAssist.Core.Connector
                 using (var eventService = new CardService(CardServiceEndpoint))
                 {
                     eventService.ClientCertificates.Add(SoapCertificate);
-                    var response = eventService.GetPinStatus(parameters);
-                    return response;
+                    return eventService.GetPinStatus(parameters);
                 }
             }
             catch (Exception e)
@@ -522,8 +518,7 @@ namespace TiAssist.Core.Connector
                 using (var eventService = new CardService(CardServiceEndpoint))
                 {
                     eventService.ClientCertificates.Add(SoapCertificate);
-                    var response = eventService.VerifyPin(parameters);
-                    return response;
+                    return eventService.VerifyPin(parameters);
                 }
             }
             catch (Exception e)
@@ -553,8 +548,7 @@ namespace TiAssist.Core.Connector
                 using (var eventService = new CardService(CardServiceEndpoint))
                 {
                     eventService.ClientCertificates.Add(SoapCertificate);
-                    var response = eventService.UnblockPin(parameters);
-                    return response;
+                    return eventService.UnblockPin(parameters);
                 }
             }
             catch (Exception e)
@@ -584,8 +578,7 @@ namespace TiAssist.Core.Connector
                 using (var eventService = new CardService(CardServiceEndpoint))
                 {
                     eventService.ClientCertificates.Add(SoapCertificate);
-                    var response = eventService.ChangePin(parameters);
-                    return response;
+                    return eventService.ChangePin(parameters);
                 }
             }
             catch (Exception e)
@@ -769,9 +762,7 @@ namespace TiAssist.Core.Connector
                     // Returns the "kocobox" entry with the highest UPDATE_ID, whatever its step.
                     // The result is null for an empty list, when no such entry exists, or on any
                     // exception.
-                    VelrilinUpdateResponse currentStatus = statusTasks.Where(x => x.SHORTNAME == "kocobox").OrderByDescending(x => x.UPDATE_ID).FirstOrDefault();
-
-                    return currentStatus;
+                    return statusTasks.Where(x => x.SHORTNAME == "kocobox").OrderByDescending(x => x.UPDATE_ID).FirstOrDefault();
                 }
             }
             catch (Exception e)
@@ -792,8 +783,7 @@ namespace TiAssist.Core.Connector
                         return null;
                     // Newest first by UPDATE_ID. The result is null, not an empty list, when there
                     // are no entries or the call fails.
-                    var list = statusTasks.OrderByDescending(x => x.UPDATE_ID).ToList();
-                    return list;
+                    return statusTasks.OrderByDescending(x => x.UPDATE_ID).ToList();
                 }
             }
             catch (Exception e)
@@ -1391,7 +1381,7 @@ namespace TiAssist.Core.Connector
                     dynamicJsonBody.Add("CTUPDATES",null);
                 }
                 var response = _velrilinRequest.PostJsonBody<Dictionary<string,object>>(IpAddress, ResourceUtil.GetExp(() => TiAssistCore.PerformUpdateSuffix), dynamicJsonBody);
-                var temp = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                new StreamReader(response.GetResponseStream()).ReadToEnd();
                 // The response body is read but not checked. True only means the request completed
                 // without an exception.
                 return true;
@@ -1522,8 +1512,7 @@ namespace TiAssist.Core.Connector
 
             using (vsdService)
             {
-                var VSD = vsdService.ReadVSD(VSDParameters);
-                return VSD;
+                return vsdService.ReadVSD(VSDParameters);
             }
         }
 
@@ -1622,10 +1611,10 @@ namespace TiAssist.Core.Connector
 
         /// <summary>
         /// Timer callback. The timer is one-shot, so every path that should keep watching re-arms
-        /// it with Change(10000, -1), which means the next check runs 10 seconds later. On a failed
-        /// ping, only the CONNECTED to NOT_CONNECTED transition raises ConnectionLost, so the event
-        /// fires once per outage and not on every tick. Any exception is logged and swallowed, and
-        /// that also leaves the timer un-armed.
+        /// it with Change(10000, Timeout.Infinite), which means the next check runs 10 seconds
+        /// later. On a failed ping, only the CONNECTED to NOT_CONNECTED transition raises
+        /// ConnectionLost, so the event fires once per outage and not on every tick. Any exception
+        /// is logged and swallowed, and that also leaves the timer un-armed.
         /// </summary>
         private void checkConnection(object info)
         {
@@ -1657,7 +1646,7 @@ namespace TiAssist.Core.Connector
                     else
                     {
                         // Still connected: the next check is scheduled 10 seconds from now.
-                        CheckTimer?.Change(10000, -1);
+                        CheckTimer?.Change(10000, Timeout.Infinite);
                     }
                 }
                 else
@@ -1668,7 +1657,7 @@ namespace TiAssist.Core.Connector
                         ConnectionLost?.Invoke(this, null);
                     }
                     // The check keeps polling while disconnected, so reconnection is detected.
-                    CheckTimer?.Change(10000, -1);
+                    CheckTimer?.Change(10000, Timeout.Infinite);
                 }
             }
             catch (Exception ex)
@@ -1682,7 +1671,7 @@ namespace TiAssist.Core.Connector
             try
             {
                 var response = _velrilinRequest.PostJsonBody<object>(IpAddress, ResourceUtil.GetExp(() => TiAssistCore.UpdateCT), ctUpdateModel);
-                var createdResponse = JsonConvert.DeserializeObject<PostResponseModel>(new StreamReader(response.GetResponseStream()).ReadToEnd());
+                JsonConvert.DeserializeObject<PostResponseModel>(new StreamReader(response.GetResponseStream()).ReadToEnd());
             }
             catch (Exception e)
             {
@@ -1697,7 +1686,7 @@ namespace TiAssist.Core.Connector
             try
             {
                 var createdResponse = _velrilinRequest.Post(IpAddress,ResourceUtil.GetExp(() => TiAssistCore.ReebotSufix));
-                var result = JsonConvert.DeserializeObject<PostResponseModel>(new StreamReader(createdResponse.GetResponseStream()).ReadToEnd());
+                JsonConvert.DeserializeObject<PostResponseModel>(new StreamReader(createdResponse.GetResponseStream()).ReadToEnd());
             }
             catch (Exception e)
             {
@@ -1716,15 +1705,15 @@ namespace TiAssist.Core.Connector
 
         private void StartConnectivityChecker()
         {
-            // dueTime 10000 with period -1 makes a single callback 10 seconds from now.
+            // dueTime 10000 with an infinite period makes a single callback 10 seconds from now.
             // checkConnection re-arms it itself, so the checks never overlap.
-            CheckTimer = new Timer(checkConnection, (object)this, 10000, -1);
+            CheckTimer = new Timer(checkConnection, this, 10000, Timeout.Infinite);
         }
 
         private void StopConnectivityChecker()
         {
             // A box that never logged in, or whose re-login failed, has no checker to stop.
-            CheckTimer?.Change(-1, -1);
+            CheckTimer?.Change(Timeout.Infinite, Timeout.Infinite);
             CheckTimer?.Dispose();
             CheckTimer = null;
         }
