@@ -39,7 +39,7 @@ namespace TiAssist.Core.Connector
                 var response = (HttpWebResponse)webRequest.GetResponse();
                 using (response)
                 {
-                    var responseValue = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                    new StreamReader(response.GetResponseStream()).ReadToEnd();
                 }
                 var sessionCookie = response.Headers["Set-Cookie"].Split(';').FirstOrDefault(delegate (string cookie) { return cookie.Contains("JSESSIONID"); });
                 var sessionId = sessionCookie?.Split('=').Last();
@@ -52,11 +52,11 @@ namespace TiAssist.Core.Connector
             }
         }
 
-        protected virtual void AddCookies(CookieContainer ck)
+        protected virtual void AddCookies(CookieContainer cookies)
         {
             if (sessionIdCookie != null)
             {
-                ck.Add(sessionIdCookie);
+                cookies.Add(sessionIdCookie);
             }
         }
 
@@ -96,7 +96,7 @@ namespace TiAssist.Core.Connector
                     builder.Append('&');
                 }
                 builder.Length--;
-                var data = UTF8Encoding.ASCII.GetBytes(builder.ToString());
+                var data = Encoding.ASCII.GetBytes(builder.ToString());
                 Request.ContentLength = data.Length;
                 Request.Method = "POST";
                 Request.ContentType = MIMETYPE_FORM_URLENCODED;
@@ -270,7 +270,7 @@ namespace TiAssist.Core.Connector
             // Serialize the dataObject
             string data = JsonConvert.SerializeObject(dataObject);
             // Create POST data and convert it to a byte array.
-            var bytes = UTF8Encoding.UTF8.GetBytes(data);
+            var bytes = Encoding.UTF8.GetBytes(data);
             Request.ContentLength = bytes.Length;
             Request.Method = "POST";
             Request.ContentType = MIMETYPE_JSON;
@@ -310,7 +310,7 @@ namespace TiAssist.Core.Connector
                 // Serialize an empty object
                 string data = JsonConvert.SerializeObject(new Object());
                 // Create POST data and convert it to a byte array.
-                var bytes = UTF8Encoding.UTF8.GetBytes(data.ToString());
+                var bytes = Encoding.UTF8.GetBytes(data);
                 Request.ContentLength = bytes.Length;
                 Request.Method = "POST";
                 Request.ContentType = MIMETYPE_JSON;
@@ -397,7 +397,7 @@ namespace TiAssist.Core.Connector
                 requestStream.Write(boundarybytes, 0, boundarybytes.Length);
 
                 string headerTemplate = string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: {2}\r\n\r\n", "file", fileName, fileContentType);
-                byte[] headerbytes = UTF8Encoding.UTF8.GetBytes(headerTemplate);
+                byte[] headerbytes = Encoding.UTF8.GetBytes(headerTemplate);
                 requestStream.Write(headerbytes, 0, headerbytes.Length);
                 requestStream.Write(filedata, 0, filedata.Length);
 

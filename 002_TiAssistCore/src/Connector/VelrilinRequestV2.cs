@@ -62,13 +62,13 @@ namespace TiAssist.Core.Connector
         {
             try
             {
-                Logger.Info(string.Format("Init for {0}", (object)ip));
+                Logger.Info(string.Format("Init for {0}", ip));
                 // These ServicePointManager settings are process-wide and apply to every later
                 // request, not just this connector.
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(this.ValidateServerCertificate);
-                HttpWebResponse response = (HttpWebResponse)WebRequest.Create(this.GetUrl(ip, TiAssist.Core.Utils.ResourceUtil.GetExp<string>((System.Linq.Expressions.Expression<Func<string>>)(() => TiAssistCore.InitUriSuffix)))).GetResponse();
+                HttpWebResponse response = (HttpWebResponse)WebRequest.Create(this.GetUrl(ip, ResourceUtil.GetExp(() => TiAssistCore.InitUriSuffix))).GetResponse();
                 using (response)
                     new System.IO.StreamReader(response.GetResponseStream()).ReadToEnd();
                 // Takes the value after the last '=' in the first Set-Cookie segment naming
@@ -84,18 +84,18 @@ namespace TiAssist.Core.Connector
             }
         }
         
-        protected override void AddCookies(CookieContainer ck)
+        protected override void AddCookies(CookieContainer cookies)
         {
             if (sessionIdCookie != null)
             {
-                ck.Add(sessionIdCookie);
+                cookies.Add(sessionIdCookie);
             }
 
 
             if (XToken == null)
                 return;
 
-            ck.Add(XToken);
+            cookies.Add(XToken);
         }
     }
 }

@@ -100,7 +100,6 @@ namespace TiAssist.Core.Utils {
         /// <returns>List of <see cref="ArpEntry"/>items containing each mac/ip address data</returns>
         public static List<ArpEntry> fetchArpEntries()
         {
-            ArpEntry tmpEntry;
             int bytesNeeded = 0;
             int retval = GetIpNetTable(System.IntPtr.Zero, ref bytesNeeded, false);
 
@@ -145,8 +144,7 @@ namespace TiAssist.Core.Utils {
                     // bytes mac6 and mac7 are never read.
                     if (entry.mac0 != 0 || entry.mac1 != 0 || entry.mac2 != 0 || entry.mac3 != 0 || entry.mac4 != 0 || entry.mac5 != 0)
                     {
-                        tmpEntry = new ArpEntry(ipAddress.ToString(), entry.mac0.ToString("X2") + "-" + entry.mac1.ToString("X2") + "-" + entry.mac2.ToString("X2") + "-" + entry.mac3.ToString("X2") + "-" + entry.mac4.ToString("X2") + "-" + entry.mac5.ToString("X2"));
-                        arpTable.Add(tmpEntry);
+                        arpTable.Add(new ArpEntry(ipAddress.ToString(), entry.mac0.ToString("X2") + "-" + entry.mac1.ToString("X2") + "-" + entry.mac2.ToString("X2") + "-" + entry.mac3.ToString("X2") + "-" + entry.mac4.ToString("X2") + "-" + entry.mac5.ToString("X2")));
                     }
                 }
                 return arpTable;
