@@ -72,12 +72,12 @@ namespace VelriLin.ServiceTool.Shell
         /// </summary>
         public int PageNumber { get { return _pageIndex + 1; } }
 
-        public ShelllNavigationButtonState NextButton { get; set; } = new ShelllNavigationButtonState(ResourceUtil.GetExp(() => VelriLin.ServiceTool.Properties.Resources.ButtonNextDefaultText), enabled: true, show: Visibility.Visible);
+        public ShellNavigationButtonState NextButton { get; set; } = new ShellNavigationButtonState(ResourceUtil.GetExp(() => VelriLin.ServiceTool.Properties.Resources.ButtonNextDefaultText), enabled: true, show: Visibility.Visible);
         /// <summary>
         /// Previous starts disabled because the wizard opens at index 0. ToggleButtonStates and the
         /// Show/Hide calls change it afterwards.
         /// </summary>
-        public ShelllNavigationButtonState PrevButton { get; set; } = new ShelllNavigationButtonState(ResourceUtil.GetExp(() => VelriLin.ServiceTool.Properties.Resources.ButtonPrevDefaultText), enabled: false, show: Visibility.Visible);
+        public ShellNavigationButtonState PrevButton { get; set; } = new ShellNavigationButtonState(ResourceUtil.GetExp(() => VelriLin.ServiceTool.Properties.Resources.ButtonPrevDefaultText), enabled: false, show: Visibility.Visible);
 
         private WizardPage currentPage;
         public WizardPage CurrentPage

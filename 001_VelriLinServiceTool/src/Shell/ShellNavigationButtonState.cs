@@ -10,7 +10,7 @@ namespace VelriLin.ServiceTool.Shell
     /// PropertyChanged when set. Enabled and visible are independent, so a hidden button can still
     /// be enabled.
     /// </summary>
-    public class ShelllNavigationButtonState : INotifyPropertyChanged
+    public class ShellNavigationButtonState : INotifyPropertyChanged
     {
         private string _text;
         public string Text
@@ -45,7 +45,7 @@ namespace VelriLin.ServiceTool.Shell
             }
         }
 
-        public ShelllNavigationButtonState(string text, bool enabled = true, Visibility show = Visibility.Visible)
+        public ShellNavigationButtonState(string text, bool enabled = true, Visibility show = Visibility.Visible)
         {
             this.Text = text;
             this.EnabledState = enabled;
