@@ -134,7 +134,7 @@ namespace VelriLin.ServiceTool.Shell
             CardTerminalInstallPage = new ShellNavigationPage("Kartenlesegerät konfigurieren", typeof(ConfigureCardTerminalPage), true, "Connector Install");
             CherryKeyboardPrepareInstallPage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(PrepareCherryKeyboardPage), true, "Connector Install");
             CherryKeyboardConnectPage = new ShellNavigationPage("Kartenlesegerät konfigurieren", typeof(ConnectCherryKeyboardPage), true, "Connector Install");
-            CherryKeyboardConfigurePage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(ConfigureCherryKeyboardPagexaml), true, "Connector Install");
+            CherryKeyboardConfigurePage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(ConfigureCherryKeyboardPage), true, "Connector Install");
             CTPairingPage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(CardTerminalPeerPage), true, "Card Terminal Peer Page");
             InfoModelPage = new ShellNavigationPage("Kartenterminal zuordnen", typeof(InfoModelPage), true, "Kartenterminal zuordnen");
             TerminalInstallFinishedPage = new ShellNavigationPage("Kartenlesegerät verbinden", typeof(EncouragementPage), false, "Encouragement Page");

@@ -13,11 +13,11 @@ using TiAssist.Core.Utils;
 namespace VelriLin.ServiceTool.Wizard.Content.HardwareInstallPages.CherryKeyboard
 {
     /// <summary>
-    /// Interaktionslogik für ConfigureCherryKeyboardPagexaml.xaml
+    /// Interaktionslogik für ConfigureCherryKeyboardPage.xaml
     /// </summary>
-    public partial class ConfigureCherryKeyboardPagexaml : WizardPage
+    public partial class ConfigureCherryKeyboardPage : WizardPage
     {
-        public ConfigureCherryKeyboardPagexaml()
+        public ConfigureCherryKeyboardPage()
         {
             InitializeComponent();
         }
