@@ -16,14 +16,14 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
     /// </summary>
     public partial class UpdateWizardConfigPage : WizardPage
     {
-        List<ScmcbCard> smcbCards;
+        List<SmcbCard> smcbCards;
 
         public AsyncExecuter Executer { get; set; }
-        ScmcbCard selectedSmcbCard;
+        SmcbCard selectedSmcbCard;
 
         private CheckPinCountdownModal Popup { get; set; }
 
-        public ScmcbCard SelectedSmcbCard
+        public SmcbCard SelectedSmcbCard
         {
             get => selectedSmcbCard;
             // The setter raises OnPropertyChanged so that bindings follow the card selection.
@@ -34,7 +34,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
             }
         }
 
-        public List<ScmcbCard> SmcbCards
+        public List<SmcbCard> SmcbCards
         {
             get => smcbCards;
             set
@@ -133,7 +133,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                 // GetCards or rows is null. Only cards of TYPE "SMC-B" are kept.
                 SmcbCards = ShellContext.VelrilinBoxInstance.GetCards()?.rows?.Where(card => card.TYPE == "SMC-B")?.Select
                     (
-                    card => new ScmcbCard()
+                    card => new SmcbCard()
                     {
                         CardHolder = card.CARDHOLDERNAME,
                         Iccsn = card.ICCSN
@@ -300,7 +300,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
     /// <summary>
     /// helper class to hold card info for SMC-B cards
     /// </summary>
-    public class ScmcbCard
+    public class SmcbCard
     {
         /// <summary>
         /// name of the cardholder
