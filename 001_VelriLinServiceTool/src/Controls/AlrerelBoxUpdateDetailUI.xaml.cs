@@ -156,18 +156,18 @@ namespace VelriLin.ServiceTool.Controls
                 isValid = !CheckedWAN_Successfully;
                 var settings = ShellContext.VelrilinBoxInstance.GetLanWanSettings();
 
-                var aswWan = settings.ANLW_WAN_IP_ADDRESS.Split('.');
-                var aswLan = settings.ANLW_LAN_IP_ADDRESS.Split('.');
+                var wanIp = settings.ANLW_WAN_IP_ADDRESS.Split('.');
+                var lanIp = settings.ANLW_LAN_IP_ADDRESS.Split('.');
 
                 // The WAN address is checked when it has four parts; the LAN address is used only
                 // as fallback.
-                if (aswWan.Length == 4)
+                if (wanIp.Length == 4)
                 {
-                    CheckIpRange(aswWan);
+                    CheckIpRange(wanIp);
                 }
-                else if (aswLan.Length == 4)
+                else if (lanIp.Length == 4)
                 {
-                    CheckIpRange(aswLan);
+                    CheckIpRange(lanIp);
                 }
                 else
                 {

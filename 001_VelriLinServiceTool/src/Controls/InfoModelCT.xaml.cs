@@ -49,17 +49,17 @@ namespace VelriLin.ServiceTool.Controls
                 }
 
                 // Zuerst in den InfoModel die KT als Kartenleser überprüfen, wenn nicht enthalten, dann in adden
-                var ctrIM = infomodel.KARTENTERMINALS.Where(x => x.ID == innerCT.CTID).FirstOrDefault();
-                if (ctrIM != null)
+                var terminalInModel = infomodel.KARTENTERMINALS.Where(x => x.ID == innerCT.CTID).FirstOrDefault();
+                if (terminalInModel != null)
                 {
 
                     // Fills in any missing slot numbers 1 to 4 without duplicating ones already
                     // present, so pairing twice leaves the same list.
                     for (int cnt = 1; cnt < 5; cnt++)
                     {
-                        if (!ctrIM.SLOT_LIST.Contains(cnt))
+                        if (!terminalInModel.SLOT_LIST.Contains(cnt))
                         {
-                            ctrIM.SLOT_LIST.Add(cnt);
+                            terminalInModel.SLOT_LIST.Add(cnt);
                         }
                     }
                 }
@@ -67,15 +67,15 @@ namespace VelriLin.ServiceTool.Controls
                 {
                     // A terminal not yet in the model is created as physical with slots 1 to 4,
                     // the same set the branch above completes.
-                    KARTENTERMINAL ki = new KARTENTERMINAL();
-                    ki.ID = innerCT.CTID;
-                    ki.PHYSICAL = true;
-                    ki.SLOT_LIST = new System.Collections.Generic.List<int>();
-                    ki.SLOT_LIST.Add(1);
-                    ki.SLOT_LIST.Add(2);
-                    ki.SLOT_LIST.Add(3);
-                    ki.SLOT_LIST.Add(4);
-                    infomodel.KARTENTERMINALS.Add(ki);
+                    KARTENTERMINAL newTerminal = new KARTENTERMINAL();
+                    newTerminal.ID = innerCT.CTID;
+                    newTerminal.PHYSICAL = true;
+                    newTerminal.SLOT_LIST = new System.Collections.Generic.List<int>();
+                    newTerminal.SLOT_LIST.Add(1);
+                    newTerminal.SLOT_LIST.Add(2);
+                    newTerminal.SLOT_LIST.Add(3);
+                    newTerminal.SLOT_LIST.Add(4);
+                    infomodel.KARTENTERMINALS.Add(newTerminal);
                 }
                 // Zusätzlich eine Verbindung von KT-ARBEITSPLATZ-MANDANT hertellen
 

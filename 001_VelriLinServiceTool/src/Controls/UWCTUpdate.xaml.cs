@@ -42,11 +42,11 @@ namespace VelriLin.ServiceTool.Controls
                 List<String> terminalIds = ShellContext.VelrilinBoxInstance.GetCardTerminals()?.rows?.Where(x => x.CONNECTED.ToLower() == "ja" && !x.PRODUCTINFORMATION__NAME.StartsWith("ST1506")).Select(x => x.CTID).ToList();
                 // Same filter as the ID list, but full rows are kept so the hostname can be looked
                 // up by CTID.
-                List<CardTerminalModel> aCt = ShellContext.VelrilinBoxInstance.GetCardTerminals()?.rows?.Where(x => x.CONNECTED.ToLower() == "ja" && !x.PRODUCTINFORMATION__NAME.StartsWith("ST1506")).ToList();
+                List<CardTerminalModel> connectedTerminals = ShellContext.VelrilinBoxInstance.GetCardTerminals()?.rows?.Where(x => x.CONNECTED.ToLower() == "ja" && !x.PRODUCTINFORMATION__NAME.StartsWith("ST1506")).ToList();
                 // Either list is null when the box returns no rows; empty lists keep Contains and
                 // the hostname lookup from throwing.
                 if (terminalIds == null) terminalIds = new List<string>();
-                if (aCt == null) aCt = new List<CardTerminalModel>();
+                if (connectedTerminals == null) connectedTerminals = new List<CardTerminalModel>();
                 
                 //Alle neuen Kartenleser on der Liste durchgehen
                 foreach (CardTerminalUpdateResponse row in CTList?.rows?.Where(x => terminalIds.Contains(x.CTID)))
@@ -55,14 +55,14 @@ namespace VelriLin.ServiceTool.Controls
                     if (row.IS_NEWER)
                     {
                         // Null when no connected terminal has this CTID.
-                        var name = aCt.Where(x => x.CTID == row.CTID).Select(x => x.HOSTNAME).FirstOrDefault();
-                        var cuddu = new CardTerminalUpdateDetailUI(row, name, false);
+                        var name = connectedTerminals.Where(x => x.CTID == row.CTID).Select(x => x.HOSTNAME).FirstOrDefault();
+                        var ctDetails = new CardTerminalUpdateDetailUI(row, name, false);
                         // Start and finish share one handler, because it recomputes the state from
                         // all terminals instead of trusting the event.
-                        cuddu.UpdateStarted += SetStateTriggeredByCardTerminal;
-                        cuddu.UpdateFinished += SetStateTriggeredByCardTerminal;
-                        pnlMain.Children.Add(cuddu);
-                        InnerCTList.Add(cuddu);
+                        ctDetails.UpdateStarted += SetStateTriggeredByCardTerminal;
+                        ctDetails.UpdateFinished += SetStateTriggeredByCardTerminal;
+                        pnlMain.Children.Add(ctDetails);
+                        InnerCTList.Add(ctDetails);
                     }
                 }
                 // The message shows only when no connected terminal has newer firmware.

@@ -137,10 +137,10 @@ namespace VelriLin.ServiceTool.Controls
 			if (!ShellContext.VelrilinBoxInstance.IsUpdateInstalling() && boxUpdate != null && boxUpdate.IS_NEWER)
 			{
 				if (BoxUpdate != null) pnlMain.Children.Remove(BoxUpdate);
-				AlrerelBoxUpdateDetailUI KBUdetails = new AlrerelBoxUpdateDetailUI(boxUpdate);
-				pnlMain.Children.Add(KBUdetails);
+				AlrerelBoxUpdateDetailUI boxDetails = new AlrerelBoxUpdateDetailUI(boxUpdate);
+				pnlMain.Children.Add(boxDetails);
 
-				BoxUpdate = KBUdetails;
+				BoxUpdate = boxDetails;
 				BoxUpdate.UpdateStarted += SetStateTriggeredByVelrilinBox;
 				BoxUpdate.UpdateFinished += ReEstablishConnectionForBox;
 

@@ -568,7 +568,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                 if (useCustomIp) {
                     //simple check to see if ip not in use
                     currentState = FindVelrilinBoxesState.NEWIP_CHECKING;
-                    var x = String.Join(".", KokoBoxNewIpAddress.Split('.').Take(3));
+                    var checkNet = String.Join(".", KokoBoxNewIpAddress.Split('.').Take(3));
                     // check ip is valid
                     if (NetworkUtils.ValidateIPv4(KokoBoxNewIpAddress)) {
                        

@@ -273,14 +273,14 @@ namespace VelriLin.ServiceTool.Modal.Content
             for (int i = 0; i < texts.Count; i++)
             {
                 // True when this line is a heading.
-                bool wrolines = titlePos.Contains(i);
+                bool isHeading = titlePos.Contains(i);
                 // Headings advance 16 pt and need 27 pt free, so at least one line can follow them
                 // on the same page. Other lines, blank ones included, advance 13 pt and need 11
                 // pt.
-                var linePosition = helper.GetLinePosition(wrolines ? 16 : 13, wrolines ? 27 : 11);
+                var linePosition = helper.GetLinePosition(isHeading ? 16 : 13, isHeading ? 27 : 11);
                 // Precondition: at least one flag must be true, otherwise titlePos has no element
                 // at index 1.
-                helper.Gfx.DrawString(texts.ElementAt(i), wrolines ? fontHeading : fontParagraph, XBrushes.Black, i >= titlePos[1] ? margin2 : margin1, linePosition, XStringFormats.TopLeft);
+                helper.Gfx.DrawString(texts.ElementAt(i), isHeading ? fontHeading : fontParagraph, XBrushes.Black, i >= titlePos[1] ? margin2 : margin1, linePosition, XStringFormats.TopLeft);
               
             }
             

@@ -90,10 +90,10 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 if (iM != null)
                 {
 
-                    var hepiCsAps = iM.CSAPS;
-                    var hepiCsApsAll = hepiCsAps.ToList();
+                    var csAps = iM.CSAPS;
+                    var csApsAll = csAps.ToList();
 
-                    var csId = hepiCsApsAll.Select(x => x.ID_CS).Distinct().ToList();
+                    var csId = csApsAll.Select(x => x.ID_CS).Distinct().ToList();
                     foreach (var item in csId)
                     {
                         cmbClientsystem.Items.Add(item);
@@ -221,9 +221,9 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
             // Only reached after a successful load; when iM is null this box stays empty and
             // disabled.
-            var hepiCsAps = iM.CSAPS;
-            var hepiCsApsByCS = hepiCsAps.Where(x => x.ID_CS == cmbClientsystem.SelectedValue.ToString());
-            var mandanten = hepiCsApsByCS.Select(x => x.ID_M).Distinct().ToList();
+            var csAps = iM.CSAPS;
+            var csApsByCS = csAps.Where(x => x.ID_CS == cmbClientsystem.SelectedValue.ToString());
+            var mandanten = csApsByCS.Select(x => x.ID_M).Distinct().ToList();
 
             // Clearing fires cmbMandaten_SelectionChanged with a null selection, which that
             // handler ignores.
@@ -243,11 +243,11 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
             cmbWorkstation.Items.Clear();
 
-            var hepiCsAps = iM.CSAPS;
-            var hepiCsApsByCsM = hepiCsAps.Where(x => x.ID_CS == cmbClientsystem.SelectedValue.ToString()
+            var csAps = iM.CSAPS;
+            var csApsByCsM = csAps.Where(x => x.ID_CS == cmbClientsystem.SelectedValue.ToString()
                                                         && x.ID_M == cmbMandaten.SelectedValue.ToString()
                                                         && x.ID_AP.ToLower() != "konnektor");
-            var workstations = hepiCsApsByCsM.Select(x => x.ID_AP).Distinct().ToList();
+            var workstations = csApsByCsM.Select(x => x.ID_AP).Distinct().ToList();
             foreach (var item in workstations) cmbWorkstation.Items.Add(item);
 
             if (cmbWorkstation.Items.Count == 1) cmbWorkstation.SelectedIndex = 0;

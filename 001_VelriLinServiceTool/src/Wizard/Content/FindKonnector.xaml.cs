@@ -289,7 +289,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
             if (isCheckingIP)
                 return;
 
-            var testvalue = KokoBoxNewIpAddress;
+            var newIpAddress = KokoBoxNewIpAddress;
 
             if (IsFallbackIP || ChangeIP)
             {
@@ -304,7 +304,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     .Take(3));
 
                 var checkNet = String.Join(".",
-                    testvalue
+                    newIpAddress
                     .Split('.')
                     .Take(3));
 
@@ -318,7 +318,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                     return;
                 }
 
-                if (NetworkUtils.ValidateIPv4(testvalue))
+                if (NetworkUtils.ValidateIPv4(newIpAddress))
                 {
                     // The availability check runs off the UI thread. Its result goes back through
                     // the Dispatcher because the controls and currentState belong to the UI
@@ -330,7 +330,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                         string msg = string.Empty;
                         bool isSuccess = false;
 
-                        if (NetworkUtils.CheckIpNotInUse(testvalue))
+                        if (NetworkUtils.CheckIpNotInUse(newIpAddress))
                         {
                             res = FindVelrilinBoxesState.NEWIP_SUCCESS;
                             isSuccess = true;
@@ -345,7 +345,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             //Record new IP
-                            KokoBoxNewIpAddress = testvalue;
+                            KokoBoxNewIpAddress = newIpAddress;
                             // Moves the caret to the end after the value is written back.
                             txtNewIpAddress.SelectionStart = KokoBoxNewIpAddress.Length;
 

@@ -542,11 +542,11 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 // user answers.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    ModalYesNo q = new ModalYesNo(VelriLin.ServiceTool.Properties.Resources.TestSnkVPNConnection);
-                    bool? r = q.ShowDialog();
+                    ModalYesNo yesNo = new ModalYesNo(VelriLin.ServiceTool.Properties.Resources.TestSnkVPNConnection);
+                    bool? result = yesNo.ShowDialog();
                     // Declining closes the step without opening the test URL, and the task still
                     // counts as successful.
-                    if ((bool)r == false) return;
+                    if ((bool)result == false) return;
 
                     Process.Start(VelriLin.ServiceTool.Properties.Resources.TestSNKUrl);
                 });

@@ -84,9 +84,9 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                 try
                 {
 
-                    CTServiceModel kG = ShellContext.VelrilinBoxInstance.GetCTService();
-                    kG.CTM_KEEP_ALIVE_TRY_COUNT = 5;
-                    bool ct = ShellContext.VelrilinBoxInstance.ChangeCTService(kG);
+                    CTServiceModel ctService = ShellContext.VelrilinBoxInstance.GetCTService();
+                    ctService.CTM_KEEP_ALIVE_TRY_COUNT = 5;
+                    bool ct = ShellContext.VelrilinBoxInstance.ChangeCTService(ctService);
                 }
                 catch (Exception e)
                 {
@@ -274,11 +274,11 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                 }
                 return true;
             }
-            catch (Exception pe)
+            catch (Exception ex)
             {
 
                 // Only the message is logged; false makes the caller show the deny mark.
-                Logger.Error(pe.Message);
+                Logger.Error(ex.Message);
                 return false;
             }
 

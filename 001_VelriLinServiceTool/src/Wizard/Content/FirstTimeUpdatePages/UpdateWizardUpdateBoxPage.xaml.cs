@@ -151,31 +151,31 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                 }
                 else
                 {
-                    string[] sb1 = highestUpdate.FW_VERSION.Split('.');
-                    string[] sb2 = box.FW_VERSION.Split('.');
+                    string[] highestParts = highestUpdate.FW_VERSION.Split('.');
+                    string[] updateParts = box.FW_VERSION.Split('.');
 
                     int minLength = 0;
-                    if (sb1.Length < sb2.Length)
+                    if (highestParts.Length < updateParts.Length)
                     {
-                        minLength = sb1.Length;
+                        minLength = highestParts.Length;
                     }
                     else
                     {
-                        minLength = sb2.Length;
+                        minLength = updateParts.Length;
                     }
 
                     for (int i = 0; i < minLength; i++)
                     {
-                        if (int.Parse(sb1[i]) < int.Parse(sb2[i]))
+                        if (int.Parse(highestParts[i]) < int.Parse(updateParts[i]))
                         {
                             highestUpdate = box;
                             break;
                         }
-                        else if (int.Parse(sb1[i]) > int.Parse(sb2[i]))
+                        else if (int.Parse(highestParts[i]) > int.Parse(updateParts[i]))
                         {
                             break;
                         }
-                        else if (i == minLength - 1 && sb2.Length > sb1.Length)
+                        else if (i == minLength - 1 && updateParts.Length > highestParts.Length)
                         {
                             highestUpdate = box;
                         }
