@@ -257,27 +257,27 @@ namespace VelriLin.ServiceTool.utils
         }
 
         /// <summary>
-        /// Up to three attempts 1500 ms apart; success here means the last attempt failed, and the
+        /// Up to three attempts 1500 ms apart; shouldReset means the last attempt failed, and the
         /// loop ends on the first OK or NOP response.
         /// </summary>
         private static void SwitchOnline(IAsyncTask task)
         {
-            var success = false;
+            var shouldReset = false;
             for (int i = 0; i < 3; i++)
             {
                 var response = ShellContext.VelrilinBoxInstance.SetManagementOnline(VelrilinStates.ENABLE);
                 if (!response.OK && !response.NOP)
                 {
-                    success = true;
+                    shouldReset = true;
                     Thread.Sleep(1500);
                 }
                 else
                 {
-                    success = false;
+                    shouldReset = false;
                     break;
                 }
             }
-            if (success)
+            if (shouldReset)
                 task.Failure("Die Velrilin-Box konnte nicht in den Online Modues versetzt werden");
 
             try
@@ -288,7 +288,7 @@ namespace VelriLin.ServiceTool.utils
             }
             catch (Exception e)
             {
-                if (!success)
+                if (!shouldReset)
                     task.Failure(e.Message);
             }
         }

@@ -277,8 +277,8 @@ namespace VelriLin.ServiceTool.Modal.Content {
             txtProposedNewIP.TextChanged += txtIpAddress_TextChanged;
             if (IsFallbackIP) {
                 // indicates the case remote vpn connection: the address must be moved to the range of the network interface
-                string manufacturerIp = string.Join(".", ShellContext.NetworkInterfaceIpAddress.Split('.').Take(3))+".XX";
-                KokoBoxNewIpAddress = manufacturerIp;
+                string proposedIP = string.Join(".", ShellContext.NetworkInterfaceIpAddress.Split('.').Take(3))+".XX";
+                KokoBoxNewIpAddress = proposedIP;
             }
             UpdateUI();
         }

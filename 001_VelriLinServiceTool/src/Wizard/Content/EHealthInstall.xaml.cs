@@ -171,7 +171,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
 
                 // ResellerVersion picks both the format and the argument array. Both must change
                 // together, or the placeholders shift.
-                string webservice = string.Format((Properties.Settings.Default.ResellerVersion ? formatStringWithoutBranding : formatStringWithBranding),
+                string arguments = string.Format((Properties.Settings.Default.ResellerVersion ? formatStringWithoutBranding : formatStringWithBranding),
                     Properties.Settings.Default.ResellerVersion ? new object[]
                                               {
                                                   cmbMandaten.SelectedValue.ToString(),
@@ -199,7 +199,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
                 var startInfoCd = new ProcessStartInfo
                 {
                     FileName = Path.Combine(Directory.GetCurrentDirectory(), eheDirectory + eheExe),
-                    Arguments = webservice,
+                    Arguments = arguments,
                     WorkingDirectory = Path.Combine(Directory.GetCurrentDirectory(), eheDirectory),
                     UseShellExecute = false
                 };

@@ -104,11 +104,11 @@ namespace VelriLin.ServiceTool.Wizard.Content
             object obj = (sender as ListView).SelectedItem;
             if (obj != null)
             {
-                VelrilinBox url = obj as VelrilinBox;
-                if (url != null)
+                VelrilinBox box = obj as VelrilinBox;
+                if (box != null)
                 {
 
-                    ShellContext.VelrilinBoxInstance = url;
+                    ShellContext.VelrilinBoxInstance = box;
 
                 }
             }

@@ -143,16 +143,16 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
         {
             UpdateResponse highestUpdate = null;
 
-            foreach (UpdateResponse box in updateList)
+            foreach (UpdateResponse update in updateList)
             {
                 if (highestUpdate == null)
                 {
-                    highestUpdate = box;
+                    highestUpdate = update;
                 }
                 else
                 {
                     string[] highestParts = highestUpdate.FW_VERSION.Split('.');
-                    string[] updateParts = box.FW_VERSION.Split('.');
+                    string[] updateParts = update.FW_VERSION.Split('.');
 
                     int minLength = 0;
                     if (highestParts.Length < updateParts.Length)
@@ -168,7 +168,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                     {
                         if (int.Parse(highestParts[i]) < int.Parse(updateParts[i]))
                         {
-                            highestUpdate = box;
+                            highestUpdate = update;
                             break;
                         }
                         else if (int.Parse(highestParts[i]) > int.Parse(updateParts[i]))
@@ -177,7 +177,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                         }
                         else if (i == minLength - 1 && updateParts.Length > highestParts.Length)
                         {
-                            highestUpdate = box;
+                            highestUpdate = update;
                         }
                     }
                 }
