@@ -205,31 +205,31 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                 {
                     // Runs as an executer task, so controls are changed only through
                     // Dispatcher.Invoke.
-                    System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         btnIccs.Visibility = Visibility.Collapsed;
                         imgCheck3.Visibility = Visibility.Visible;
                         imgDeny3.Visibility = Visibility.Collapsed;
-                    }));
+                    });
                 }
                 else
                 {
-                    System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         imgCheck3.Visibility = Visibility.Collapsed;
                         imgDeny3.Visibility = Visibility.Visible;
-                    }));
+                    });
                 }
 
 
             }
             catch (Exception e)
             {
-                System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     Logger.Error(e);
                     imgDeny3.Visibility = Visibility.Visible;
-                }));
+                });
             }
             finally
             {
