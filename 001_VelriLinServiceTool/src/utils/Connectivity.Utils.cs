@@ -91,8 +91,7 @@ namespace VelriLin.ServiceTool.utils
                 //Handle Exception if the network is unreachable
                 if (e.SocketErrorCode == SocketError.NetworkUnreachable)
                 {
-                    string messageBoxText = "No Network Connectivity!";
-                    MessageBox.Show(messageBoxText);
+                    MessageBox.Show("No Network Connectivity!");
                 }
                 return false;
             }

@@ -507,8 +507,7 @@ namespace VelriLin.ServiceTool.Modal.Content {
                 // Only an unreachable network is reported here. Other socket errors are swallowed
                 // and left to the fallback check below.
                 if (x.SocketErrorCode == System.Net.Sockets.SocketError.NetworkUnreachable) {
-                    var errorMessage = "No Network Connectivity!";
-                    task.Failure(errorMessage);
+                    task.Failure("No Network Connectivity!");
                 }
             } catch {
                 throw;

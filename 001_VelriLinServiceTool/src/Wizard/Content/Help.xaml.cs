@@ -54,8 +54,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
             // If HelpLink1 cannot be opened, the error is dropped and nothing happens.
             try
             {
-                String strToOpen = Properties.Resources.HelpLink1;
-                System.Diagnostics.Process.Start(strToOpen);
+                System.Diagnostics.Process.Start(Properties.Resources.HelpLink1);
             }
             catch (Exception)
             {
@@ -65,8 +64,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
         private void Hyperlink_RequestNavigate_1(object sender, RequestNavigateEventArgs e)
         {
             e.Handled = true;
-            String strToOpen = Properties.Resources.HelpLink2;
-            System.Diagnostics.Process.Start(strToOpen);
+            System.Diagnostics.Process.Start(Properties.Resources.HelpLink2);
         }
 
         private void hlDisclaimer_RequestNavigate(object sender, RoutedEventArgs e)
@@ -90,8 +88,7 @@ namespace VelriLin.ServiceTool.Wizard.Content
         private void Hyperlink_RequestNavigate_2(object sender, RequestNavigateEventArgs e)
         {
             e.Handled = true;
-            String strToOpen = Properties.Resources.HelpLink3;
-            System.Diagnostics.Process.Start(strToOpen);
+            System.Diagnostics.Process.Start(Properties.Resources.HelpLink3);
         }
 
     }

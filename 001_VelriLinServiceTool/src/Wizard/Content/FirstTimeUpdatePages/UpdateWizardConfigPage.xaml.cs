@@ -67,8 +67,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
 
                 // The edited values are sent back in one update; a timeout already at or above 60
                 // is written back unchanged.
-                TLS_VerdUpdateModel tLS_VerdUpdateModel = new TLS_VerdUpdateModel(velriLin);
-                ShellContext.VelrilinBoxInstance.SetTLSVerd(tLS_VerdUpdateModel);
+                ShellContext.VelrilinBoxInstance.SetTLSVerd(new TLS_VerdUpdateModel(velriLin));
 
 
             }

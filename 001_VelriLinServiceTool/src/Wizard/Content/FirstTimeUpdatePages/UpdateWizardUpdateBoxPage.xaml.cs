@@ -274,12 +274,9 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
 
         private void DoLanSettingsCheck()
         {
-            bool settingsExist = false;
-
             try
             {
-                settingsExist = ShellContext.VelrilinBoxInstance.CheckIfIntranetSettingsExist();
-                routesErr = settingsExist;
+                routesErr = ShellContext.VelrilinBoxInstance.CheckIfIntranetSettingsExist();
             }
             catch (Exception)
             {
@@ -506,8 +503,7 @@ namespace VelriLin.ServiceTool.Wizard.Content.FirstTimeUpdatePages
                     var totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
                     var percentage = bytesIn / totalBytes * 100;
 
-                    string text = "Lade Firmware ({0}MB von {1}MB)";
-                    UpdateStatus = string.Format(text, Math.Truncate(e.BytesReceived / Math.Pow(1024, 2)), Math.Truncate(e.TotalBytesToReceive / Math.Pow(1024, 2)));
+                    UpdateStatus = string.Format("Lade Firmware ({0}MB von {1}MB)", Math.Truncate(e.BytesReceived / Math.Pow(1024, 2)), Math.Truncate(e.TotalBytesToReceive / Math.Pow(1024, 2)));
                 }
                 catch (Exception ex)
                 {
