@@ -96,5 +96,34 @@ namespace TiAssist.Core.Tests
             Assert.True(finished.WaitOne(Timeout));
             Assert.Equal(new[] { 1, 2 }, ran);
         }
+
+        [Fact]
+        public void ResumesOnceWhenContinuedFromTaskCompleted()
+        {
+            var ran = new List<string>();
+            string[] ranAtFinish = null;
+            int finishedCount = 0;
+            var finished = new ManualResetEvent(false);
+            var finishedAgain = new ManualResetEvent(false);
+            var first = new AsyncTask<object>("Anmeldung", task => { ran.Add(task.Description); ((AsyncTask<object>)task).StopExecution(); });
+            var executer = new AsyncExecuter();
+            executer.TaskCompleted += (sender, task) => { if (task == first) first.ContinueExecution(); };
+            executer.ExecutionFinished += (sender, e) =>
+            {
+                if (Interlocked.Increment(ref finishedCount) > 1) { finishedAgain.Set(); return; }
+                ranAtFinish = ran.ToArray();
+                finished.Set();
+            };
+            executer.addTask(first);
+            executer.addTask("Firmware", task => ran.Add(task.Description));
+            executer.addTask("Neustart", task => { Thread.Sleep(200); ran.Add(task.Description); });
+
+            executer.execute();
+
+            // Each task runs once, in order, and the chain finishes once, after the last task.
+            Assert.True(finished.WaitOne(Timeout));
+            Assert.Equal(new[] { "Anmeldung", "Firmware", "Neustart" }, ranAtFinish);
+            Assert.False(finishedAgain.WaitOne(500));
+        }
     }
 }

@@ -111,10 +111,12 @@ namespace TiAssist.Core.Utils
             task.IsExecuted = true;
             if (task.IsSuccessfull)
             {
-                TaskCompleted?.Invoke(this, task);                
                 // When StopExecution was called during the task, the chain pauses here after
-                // reporting completion; ContinueExecution resumes with the following task.
-                if (IsExecutionStopped)
+                // reporting completion; the stop is read before TaskCompleted, so a
+                // ContinueExecution from its handler or later resumes the chain exactly once.
+                bool stopped = IsExecutionStopped;
+                TaskCompleted?.Invoke(this, task);                
+                if (stopped)
                 {
                     return;
                 }
